@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public enum DialogTypeEnum
+{
+    Baisc = 0
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// 获取类型
+/// </summary>
+public enum GetEnum { 
+    Normal,
+    ShipyardLvUp,
+    PortLvUp
+}

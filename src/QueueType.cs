@@ -1,0 +1,5 @@
+public enum QueueType {
+    Normal,
+    AddFirst,
+    AddFirstAndExe,
+}
