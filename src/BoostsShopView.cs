@@ -46,7 +46,7 @@ public class BoostsShopView : MonoBehaviour
     {
         QueueActionManager.AddAction("ShopWindowView", () =>
          {
-             Framework.ResourcesLoadBridge.LoadPrefab("UIPrefabs/TimePropShopUI/TimePropShopUI", delegate (GameObject prefab, params object[] objs)
+             Framework.ResourcesLoadBridge.LoadPrefab("UIPrefabs/TimePropShopUI/TimePropShopUI", delegate (GameObject prefab, object[] objs)
              {
                  if (prefab)
                  {

@@ -67,7 +67,7 @@ public class BoxView : MonoBehaviour
     {
         QueueActionManager.AddAction("BoxView", () =>
         {
-            Framework.ResourcesLoadBridge.LoadPrefab(Main.Instance.ConfigMgr.GetConfig<GameInfo>().BoxViewAssetPath, delegate (GameObject prefab, params object[] objs)
+            Framework.ResourcesLoadBridge.LoadPrefab(Main.Instance.ConfigMgr.GetConfig<GameInfo>().BoxViewAssetPath, delegate (GameObject prefab, object[] objs)
             {
                 if (prefab)
                 {

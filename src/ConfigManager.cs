@@ -36,4 +36,17 @@ public class ConfigManager
             return false;
         }
     }
+
+    /// <summary>
+    /// The config of exactly type T, or null when none was loaded.
+    /// </summary>
+    public T GetConfig<T>() where T : JScriptableObject
+    {
+        JScriptableObject config;
+        if (_ConfigDic.TryGetValue(typeof(T), out config))
+        {
+            return (T)config;
+        }
+        return null;
+    }
 }

@@ -9,7 +9,7 @@ using Framework.UI;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Player;
+using static Player;
 
 public class DialogManger
 {

@@ -79,7 +79,7 @@ public class DragTackingManager
         CarGridItemView view = eventData.pointerPress.GetComponent<CarGridItemView>();
         // Only a car in the Exist state can be dragged; cars in other states, such as Racing or
         // Egg, stay put.
-        if (view && view.HasCar && view.Car.CarState == eCarState.Exist)
+        if (view && view.HasCar && view.Car.CarState == eCarState.Standby)
         {
             _isTouchDown = true;
             _touchId = eventData.pointerId;
@@ -150,7 +150,7 @@ public class DragTackingManager
                         {
                             // Both cars must be parked and below LastCarLevel. With LastCarLevel
                             // at 30, two level-30 cars skip the merge and are swapped instead.
-                            if (view.Car.CarState == eCarState.Exist && view1.Car.CarState == eCarState.Exist
+                            if (view.Car.CarState == eCarState.Standby && view1.Car.CarState == eCarState.Standby
                                 && view.Car.Level < Main.Instance.GamePlayer.LastCarLevel && view1.Car.Level < Main.Instance.GamePlayer.LastCarLevel)
                             {
                                 Main.Instance.GamingUIView.curNewShip = view;
@@ -239,7 +239,7 @@ public class DragTackingManager
                             // Without a merge, a parked target swaps places with the dragged car.
                             // A target in any other state keeps its slot, and the dragged car
                             // flies back.
-                            if (view.Car.CarState == eCarState.Exist)
+                            if (view.Car.CarState == eCarState.Standby)
                             {
                                 Main.Instance.GamePlayer.SwitchCar(view1.Car, view.Car);
                                 view1.RefreshStateByCarState();
@@ -348,7 +348,7 @@ public class DragTackingManager
         CarGridItemView view = eventData.pointerPress.GetComponent<CarGridItemView>();
         if (view && view.HasCar)
         {
-            if(view.Car.CarState != eCarState.Exist)
+            if(view.Car.CarState != eCarState.Standby)
             {
                 if (view.Car.CarState == eCarState.Racing)
                 {

@@ -109,7 +109,7 @@ public class GetView : MonoBehaviour
 
     public static void Create(QueueType queueType, GetShowType type, double num, int? level = null)
 	{
-        if (type == GetShowType.Shuffle)
+        if (type == GetShowType.Vip)
         {
             Create(queueType, "Textures/zhujiemian@VIP", string.Empty, GetEnum.Normal, null, num, type);
         }
@@ -280,7 +280,7 @@ public class GetView : MonoBehaviour
     /// </summary>
 	private void OnConfirmBtnClick()
 	{
-        if (showType == GetShowType.Shuffle)
+        if (showType == GetShowType.Vip)
         {
             Main.Instance.GamingUIView.PlayGetFlyEffect("Effect/xingxingtuowei/xingxingtuowei",
                 Main.Instance.GamingUIView.ExpBar.transform.Find("MembarIcon").position, Vector2.zero,

@@ -754,7 +754,7 @@ public class Main : MonoBehaviour
     {
         for (int i = 0; i < 10; i++)
         {
-            GamingUIView.PlayOfflineAddMoneyEffect("Effect/exp/MoneyAdd1", GamingUIView.transform.Find("MoneyBar/MoneyBG").position);
+            GamingUIView.PlayOfflineAddMoneyEffect("Effect/exp/MoneyAdd1", GamingUIView.transform.Find("MoneyBar/MoneyBG").position, false);
         }
         GamePlayer.Money += money;
     }

@@ -4,6 +4,7 @@
  */
 using Framework;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class MultiLanguageConfig : JScriptableObject
 {
@@ -52,4 +53,21 @@ public class MultiLanguageConfig : JScriptableObject
         return null;
     }
 
+}
+
+public enum LanguageType
+{
+    英文,
+    葡萄牙文,
+    西班牙文,
+    德语,
+    中文,
+    日文
+}
+
+public enum UnlockModuleEnum {
+    Rank,
+    Task,
+    Boots,
+    Roulette
 }

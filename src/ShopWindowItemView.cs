@@ -165,7 +165,7 @@ public class ShopWindowItemView : MonoBehaviour {
 
     private void _freebtnOnClick() {
         CarShop.eErrorType eErrorType = Main.Instance.GameCarShop.ConditionCheck(0);
-        if (eErrorType != CarShop.eErrorType.Null) {
+        if (eErrorType != CarShop.eErrorType.None) {
             DialogManger.Instance.OpenTextDialog(Main.Instance.ConfigMgr.GetConfig<MultiLanguageConfig>().GetSystemInfosByID(GlobalLanguageConfig.Instance.GetLanguageType, (int)SystemInfoId.carNoPlace));
         } else {
             if (SDKManager.HasInstance) {

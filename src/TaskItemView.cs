@@ -135,7 +135,7 @@ public class TaskItemView : MonoBehaviour
 		{
 			for (int i = 0; i < 10; i++)
 			{
-				Main.Instance.GamingUIView.PlayOfflineAddMoneyEffect("Effect/exp/MoneyAdd1", Main.Instance.GamingUIView.TopMoneyBar.transform.Find("MoneyIcon").position);
+				Main.Instance.GamingUIView.PlayOfflineAddMoneyEffect("Effect/exp/MoneyAdd1", Main.Instance.GamingUIView.TopMoneyBar.transform.Find("MoneyIcon").position, false);
 			}
 			Main.Instance.GamePlayer.Money += taskData.taskConfig.gold;
 		}

@@ -17,9 +17,17 @@ namespace UnityEngine
 
         internal Dictionary<string, List<AnimEvent>> m_Clips = new Dictionary<string, List<AnimEvent>>();
         string m_Playing;
+        string m_AutoPlay;
+
+        // Unity plays the default state (or clip) whenever the object is enabled.
+        internal void OnEnabled()
+        {
+            if (m_AutoPlay != null) PlayClip(m_AutoPlay);
+        }
 
         internal void ReadClips(JsonElement c)
         {
+            if (c.TryGetProperty("play", out var auto)) m_AutoPlay = auto.GetString();
             if (!c.TryGetProperty("states", out var clips) && !c.TryGetProperty("clips", out clips)) return;
             foreach (var clip in clips.EnumerateObject())
             {

@@ -15,6 +15,8 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 
+    public class Font : Object { }
+
     public class Texture : Object
     {
         public int width { get; set; }

@@ -140,6 +140,7 @@ namespace UnityEngine
             {
                 c.m_EnabledCalled = true;
                 if (c is MonoBehaviour) Call(c, "OnEnable");
+                if (c is AnimationEvents anim) anim.OnEnabled();
             }
         }
 

@@ -108,6 +108,19 @@ namespace UnityEngine
     // Particles are not simulated: only whether the system is playing.
     public class ParticleSystem : Component
     {
+        // Emission settings share the system's state, as in Unity.
+        public struct EmissionModule
+        {
+            internal ParticleSystem m_System;
+            public bool enabled
+            {
+                get { return m_System.m_Emitting; }
+                set { m_System.m_Emitting = value; }
+            }
+        }
+
+        internal bool m_Emitting = true;
+        public EmissionModule emission { get { return new EmissionModule { m_System = this }; } }
         public bool isPlaying { get; private set; } = true;
         public bool isPaused { get; private set; }
         public bool isStopped { get { return !isPlaying && !isPaused; } }

@@ -98,6 +98,8 @@ namespace UnityEngine
             return m_Parent == null ? w : m_Parent.TransformPoint(w);
         }
 
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 l = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
