@@ -75,7 +75,7 @@ namespace UnityEngine
                 catch (ReflectionTypeLoadException e) { types = e.Types; }
                 foreach (var t in types)
                 {
-                    if (t == null || t.Name != name || t.IsNested) continue;
+                    if (t == null || t.Name != name || t.IsNested || !typeof(Object).IsAssignableFrom(t)) continue;
                     if (type == null || t.Assembly != typeof(Object).Assembly) type = t;
                 }
             }
