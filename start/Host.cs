@@ -33,6 +33,7 @@ public static class Host
 
         Transform mainCanvas = CanvasObject("MainCanvas");
         Transform topCanvas = CanvasObject("TopCanvas");
+        Layer("EmptyArea", mainCanvas).gameObject.AddComponent<EmptyAreaView>();
         Layer("TopUIDownMovePoint", mainCanvas).localPosition = new Vector3(0f, -120f, 0f);
         GameObject carGroup = Layer("CarGroup", mainCanvas).gameObject;
         Transform dragLayer = Layer("DragingTackLayer", mainCanvas);

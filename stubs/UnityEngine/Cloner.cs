@@ -124,7 +124,7 @@ namespace UnityEngine
             }
             if (vt.IsDefined(typeof(SerializableAttribute), false) && !vt.FullName.StartsWith("System."))
             {
-                object copy = vt.IsValueType ? value : Activator.CreateInstance(vt, true);
+                object copy = vt.IsValueType ? value : Serialization.New(vt);
                 CopyFields(value, copy, map);
                 return copy;
             }

@@ -27,7 +27,7 @@ namespace UnityEngine
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
-            object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
+            object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Serialization.New(type);
             FromJsonOverwrite(json, obj);
             return obj;
         }
@@ -94,7 +94,7 @@ namespace UnityEngine
                 sb.Append("{\"instanceID\":").Append(value is Object o && o != null ? o.GetInstanceID() : 0).Append('}');
                 return;
             }
-            WriteObject(sb, value ?? Activator.CreateInstance(type, true), pretty, depth);
+            WriteObject(sb, value ?? Serialization.New(type), pretty, depth);
         }
 
         static void WriteString(StringBuilder sb, string s)

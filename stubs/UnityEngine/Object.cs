@@ -11,10 +11,15 @@ namespace UnityEngine
         internal bool m_Destroyed;
         string m_Name = "";
 
+        // A component's name is its GameObject's.
         public string name
         {
-            get { return m_Name; }
-            set { m_Name = value ?? ""; }
+            get { return this is Component c && c.m_GameObject != null ? c.m_GameObject.name : m_Name; }
+            set
+            {
+                if (this is Component c && c.m_GameObject != null) c.m_GameObject.name = value;
+                else m_Name = value ?? "";
+            }
         }
 
         public HideFlags hideFlags { get; set; }

@@ -40,6 +40,13 @@ namespace UnityEngine
             return list;
         }
 
+        // Unity builds a serialized class without its constructor when it has no parameterless one.
+        internal static object New(Type type)
+        {
+            if (type.IsValueType || type.GetConstructor(AnyInstance, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(type, true);
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+        }
+
         internal static Type ElementType(Type type)
         {
             if (type.IsArray) return type.GetElementType();
@@ -102,7 +109,7 @@ namespace UnityEngine
                 if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || !IsSupported(t)) continue;
                 if (f.GetValue(target) != null) continue;
                 if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
-                else f.SetValue(target, Activator.CreateInstance(t, true));
+                else f.SetValue(target, New(t));
             }
         }
 
@@ -148,7 +155,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type)) return null;
             if (type == typeof(Vector2) && e.ValueKind == JsonValueKind.Array) { var v = Floats(e); return new Vector2(v[0], v[1]); }
             if (type == typeof(Vector3) && e.ValueKind == JsonValueKind.Array) { var v = Floats(e); return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f); }
-            object obj = current != null && !type.IsValueType ? current : Activator.CreateInstance(type, true);
+            object obj = current != null && !type.IsValueType ? current : New(type);
             Fill(obj, e, refs);
             return obj;
         }
