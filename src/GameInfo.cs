@@ -59,4 +59,7 @@ public class GameInfo: Framework.JScriptableObject
     public List<string> AudioAssetLoadPaths;
 
     public string ShopConstructionItemAssetPath;
+
+    // Hot update server address.
+    public string HotUpdateURL;
 }

@@ -47,8 +47,8 @@ public class HotUpdate {
                 downVerPath = directoryPath + "/version.txt";
             }
 
-            string abNetURL = "http://203.0.113.20:8080" + projectName + platformStr + "/config"; // ab外网路径
-            string verNetURL = "http://203.0.113.20:8080" + projectName + platformStr + "/version.txt"; // ver外网路径
+            string abNetURL = Main.Instance.ConfigMgr.GetConfig<GameInfo>().HotUpdateURL + projectName + platformStr + "/config"; // ab外网路径
+            string verNetURL = Main.Instance.ConfigMgr.GetConfig<GameInfo>().HotUpdateURL + projectName + platformStr + "/version.txt"; // ver外网路径
 
             // -------------- 热更逻辑：-------------------
             // 1.下载网上 version 文件

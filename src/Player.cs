@@ -993,6 +993,7 @@ public class Player : MonoBehaviour
         {
             TaskManager.Instance.taskGroupRecord = _currentSaveData.taskGroupRecord;
         }
+        TaskManager.Instance.Init();
 
 
         CarMgr = new CarManager();

@@ -183,11 +183,11 @@ public class RankView : MonoBehaviour
         {
             if (isAddSelf == false)
             {
-                // A rival's score is its base gold times the seconds part of the time since
-                // unlockRankTime times 1.005; the player goes in at the first rival whose score
-                // totalMoney meets or passes. Example: gold 1000 and seconds part 10 give 10050,
-                // so totalMoney 12000 lands at that row.
-                if (Main.Instance.GamePlayer.totalMoney >= Main.Instance.GamePlayer.rankDatas[i - 1].gold * (System.DateTime.UtcNow - Main.Instance.GamePlayer.unlockRankTime).Seconds * 1.005f)
+                // A rival's score is its base gold times the seconds since unlockRankTime times
+                // 1.005; the player goes in at the first rival whose score totalMoney meets or
+                // passes. Example: gold 1000 and 10 seconds give 10050, so totalMoney 12000 lands
+                // at that row.
+                if (Main.Instance.GamePlayer.totalMoney >= Main.Instance.GamePlayer.rankDatas[i - 1].gold * (System.DateTime.UtcNow - Main.Instance.GamePlayer.unlockRankTime).TotalSeconds * 1.005f)
                 {
                     isAddSelf = true;
                     rankNum--;
@@ -285,7 +285,7 @@ public class RankView : MonoBehaviour
                     prefab.transform.Find("Name").GetComponent<Text>().text = "Captain " + Main.Instance.GamePlayer.rankDatas[i - 1].name;
                     // Uses the same scaled score as the placement check, so the gold shown matches
                     // where the player was put.
-                    prefab.transform.Find("DNANode/CountText").GetComponent<Text>().text = MoneyUnit.MoneyToStr(Main.Instance.GamePlayer.rankDatas[i - 1].gold * (System.DateTime.UtcNow - Main.Instance.GamePlayer.unlockRankTime).Seconds * 1.005f);
+                    prefab.transform.Find("DNANode/CountText").GetComponent<Text>().text = MoneyUnit.MoneyToStr(Main.Instance.GamePlayer.rankDatas[i - 1].gold * (System.DateTime.UtcNow - Main.Instance.GamePlayer.unlockRankTime).TotalSeconds * 1.005f);
                 }
             });
         }

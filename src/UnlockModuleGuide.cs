@@ -61,7 +61,7 @@ public class UnlockModuleGuide : MonoBehaviour
 
                 label.text = Main.Instance.ConfigMgr.GetConfig<Dialog>().GetInfoByID(22)[0];
 
-                pos = Main.Instance.GamingUIView.RankButton.transform.position;
+                pos = Main.Instance.GamingUIView.BoostsButton.transform.position;
 
                 break;
 
@@ -77,7 +77,7 @@ public class UnlockModuleGuide : MonoBehaviour
 
                 label.text = Main.Instance.ConfigMgr.GetConfig<Dialog>().GetInfoByID(19)[0];
 
-                pos = Main.Instance.GamingUIView.RouletteButton.transform.position;
+                pos = Main.Instance.GamingUIView.RankButton.transform.position;
 
                 Main.Instance.GamePlayer.InitRankDatas();
 
@@ -111,7 +111,7 @@ public class UnlockModuleGuide : MonoBehaviour
 
                 label.text = Main.Instance.ConfigMgr.GetConfig<Dialog>().GetInfoByID(21)[0];
 
-                pos = Main.Instance.GamingUIView.RankButton.transform.position;
+                pos = Main.Instance.GamingUIView.RouletteButton.transform.position;
 
                 break;
         }

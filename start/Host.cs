@@ -114,12 +114,21 @@ public static class Host
         switch (parts[0])
         {
             case "tap":
-                PointerInput.Tap(Find(arg));
+                GameObject target = Find(arg);
+                Engine.Post(() => PointerInput.Tap(target));
                 Engine.Step();
                 break;
             case "drag":
                 int split = SplitPaths(arg);
-                PointerInput.Drag(Find(arg.Substring(0, split)), Find(arg.Substring(split + 1)));
+                GameObject from = Find(arg.Substring(0, split)), to = Find(arg.Substring(split + 1));
+                Engine.Post(() => PointerInput.Drag(from, to));
+                Engine.Step();
+                break;
+            case "type":
+                int last = arg.LastIndexOf(' ');
+                InputField field = Find(arg.Substring(0, last)).GetComponent<InputField>();
+                string typed = arg.Substring(last + 1);
+                Engine.Post(() => { field.text = typed; field.onEndEdit.Invoke(typed); });
                 Engine.Step();
                 break;
             case "wait":
@@ -152,8 +161,25 @@ public static class Host
 
     public static GameObject Find(string path)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = path.Contains("#") ? FindNth(path) : GameObject.Find(path);
         if (go == null) throw new ArgumentException("nothing active at " + path);
+        return go;
+    }
+
+    // A path step "Name#n" is the n-th active child of that name (from 1), for lists of like items.
+    static GameObject FindNth(string path)
+    {
+        string[] steps = path.Split('/');
+        GameObject go = GameObject.Find(steps[0]);
+        for (int i = 1; i < steps.Length && go != null; i++)
+        {
+            string[] step = steps[i].Split('#');
+            int n = step.Length > 1 ? int.Parse(step[1]) : 1;
+            GameObject next = null;
+            foreach (Transform child in go.transform)
+                if (child.name == step[0] && child.gameObject.activeInHierarchy && --n == 0) { next = child.gameObject; break; }
+            go = next;
+        }
         return go;
     }
 

@@ -38,8 +38,8 @@ public static class Game
         return (int)info.playerLevelInfos[level - 1].expForLevel;
     }
 
-    // Starts a game on a new save folder (holding saveJson when given) and runs past the loading screen.
-    public static string Start(string saveJson = null, string folder = null)
+    // Starts a game on a new save folder (holding saveJson when given) and runs past the loading screen (or for `seconds`).
+    public static string Start(string saveJson = null, string folder = null, float seconds = 5.5f)
     {
         ResetStatics();
         Errors.Clear();
@@ -47,7 +47,7 @@ public static class Game
         Directory.CreateDirectory(folder);
         if (saveJson != null) File.WriteAllText(Path.Combine(folder, "player.json"), saveJson);
         Host.Boot(folder);
-        Engine.Run(5.5f);
+        Engine.Run(seconds);
         return folder;
     }
 

@@ -268,6 +268,8 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(FrameTime);
+            // Behaviours made by posted actions (touch input, native messages) start now but first update next frame.
+            var updating = new HashSet<MonoBehaviour>(LiveBehaviours());
             var posted = s_Posted.ToArray();
             s_Posted.Clear();
             foreach (var a in posted)
@@ -283,9 +285,9 @@ namespace UnityEngine
                 Call(mb, "Start");
             }
             foreach (var mb in live)
-                if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "FixedUpdate");
+                if (mb.m_Started && mb.isActiveAndEnabled && updating.Contains(mb)) Call(mb, "FixedUpdate");
             foreach (var mb in live)
-                if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "Update");
+                if (mb.m_Started && mb.isActiveAndEnabled && updating.Contains(mb)) Call(mb, "Update");
             foreach (var c in AllComponents())
             {
                 if (!(c is MonoBehaviour mb) || !mb.gameObject.activeInHierarchy) continue;
