@@ -1,6 +1,8 @@
 /*
  * The dark full-screen mask behind popups on TopCanvas/BlackMask. EnableMask fades it in and makes
- * it block touches; DisableMask fades it out and lets touches through. The last call wins.
+ * it block touches; DisableMask fades it out and lets touches through. The last call wins, except
+ * that a disable in the frame of an enable is ignored: a closing popup is destroyed at the end of the
+ * frame in which the next queued popup opened, and that popup keeps the mask.
  */
 using System;
 using DG.Tweening;
@@ -21,6 +23,7 @@ public class MaskUIManager : MonoBehaviour
 
     private Image _image;
     private Tweener _tween;
+    private int _enableFrame = -1;
 
     public static MaskUIManager CreateInstance(GameObject host)
     {
@@ -53,11 +56,16 @@ public class MaskUIManager : MonoBehaviour
     public void EnableMask(float fade = 0.5f, Action done = null)
     {
         _image.enabled = true;
+        _enableFrame = Time.frameCount;
         FadeTo(MaskAlpha, fade, done);
     }
 
     public void DisableMask(float fade = 0.5f, Action done = null)
     {
+        if (_enableFrame == Time.frameCount)
+        {
+            return;
+        }
         FadeTo(0f, fade, () =>
         {
             _image.enabled = false;

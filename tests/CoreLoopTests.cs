@@ -84,6 +84,7 @@ public class CoreLoopTests
 
         string unlock = Game.Do("tap closeButton", "wait 0.5", "show UnlockModuleGuide");
         Assert.Contains("Icon [quests]", unlock);
+        Assert.DoesNotContain("TaskButton", Game.Do("show GamingUI"));
         Assert.Contains("TaskButton", Game.Do("tap UnlockModuleGuide", "wait 0.5", "show GamingUI"));
         NoErrors();
     }

@@ -69,7 +69,8 @@ public class GuideTests
             Walk(8, "drag " + Slots + "Btn0 MainCanvas/RaceTrack", "wait 7");
             Assert.Single(Game.Player.CarMgr.RacingCars);
             // Called back, then an egg drops into the second slot.
-            Assert.Contains("PackageState [bottle1_2]", Walk(9, "tap " + Slots + "Btn0", "wait 3"));
+            Walk(9, "tap " + Slots + "Btn0", "wait 3");
+            Assert.Contains("PackageState [bottle1_2]", Game.Do("show " + Slots + "Btn1"));
             Walk(10, "tap " + Slots + "Btn1", "wait 4");
             Assert.Contains("name \"Rowboat\"", Walk(11, "drag " + Slots + "Btn1 " + Slots + "Btn0", "wait 3"));
             Walk(12, "tap TopCanvas/DialogView/NewCarShowUI/closeButton", "wait 2");

@@ -1,11 +1,12 @@
-// Stand-in for UnityEngine.UI.Dropdown (engine not available here): options and chosen index kept, change event raised; no popup list.
+// Stand-in for UnityEngine.UI.Dropdown (engine not available here): options and chosen index kept, change event raised; a click opens the list of option items.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Dropdown : Selectable
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class OptionData
@@ -57,6 +58,27 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
+        }
+
+        // As Unity's Show: a child "Dropdown List" with one toggle per option, named "Item i: text"; picking one sets value and closes the list.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable() || transform.Find("Dropdown List") != null) return;
+            var list = new GameObject("Dropdown List", typeof(RectTransform));
+            list.transform.SetParent(transform, false);
+            for (int i = 0; i < m_Options.Count; i++)
+            {
+                int index = i;
+                var item = new GameObject("Item " + i + ": " + m_Options[i].text, typeof(RectTransform));
+                item.transform.SetParent(list.transform, false);
+                var toggle = item.AddComponent<Toggle>();
+                toggle.isOn = i == m_Value;
+                toggle.onValueChanged.AddListener(on =>
+                {
+                    Destroy(list);
+                    value = index;
+                });
+            }
         }
 
         public void RefreshShownValue()
