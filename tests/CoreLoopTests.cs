@@ -15,10 +15,6 @@ public class CoreLoopTests
         return Game.Player.CarMgr.AllCars[slot];
     }
 
-    static void NoErrors()
-    {
-        Assert.True(Game.Errors.Count == 0, string.Join("\n", Game.Errors));
-    }
 
     [Fact]
     public void QuickBuyPaysAndPutsAShipInTheFreeSlotAtARisingPrice()
@@ -31,7 +27,7 @@ public class CoreLoopTests
         Assert.Equal(1, At(3).Level);
         Assert.Contains("CarIcon [ship_1]", screen);
         Assert.Contains("Price \"107\"", screen);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -47,7 +43,7 @@ public class CoreLoopTests
         Assert.DoesNotContain("Baisc", Game.Do("tap BuyCarBtn", "wait 0.5", "show DialogView"));
         Assert.Equal(99, Game.Player.Money);
         Assert.Equal(1, Ships());
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -66,7 +62,7 @@ public class CoreLoopTests
         Assert.Equal(eCarState.Egg, At(2).CarState);
         Game.Do("wait 8");
         Assert.Equal(eCarState.Standby, At(2).CarState);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -86,7 +82,7 @@ public class CoreLoopTests
         Assert.Contains("Icon [quests]", unlock);
         Assert.DoesNotContain("TaskButton", Game.Do("show GamingUI"));
         Assert.Contains("TaskButton", Game.Do("tap UnlockModuleGuide", "wait 0.5", "show GamingUI"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -97,7 +93,7 @@ public class CoreLoopTests
         Assert.Equal(2, At(0).Level);
         Assert.Equal(1, At(1).Level);
         Assert.Contains("CarIcon [ship_1]", Game.Do("show Btn1"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -109,7 +105,7 @@ public class CoreLoopTests
         Assert.Equal(2, At(3).Level);
         Assert.Equal(3, At(3).SlotIndex);
         Assert.Contains("CarIcon [ship_2]", screen);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -124,7 +120,7 @@ public class CoreLoopTests
         Game.Do("drag Btn1 TrashBtn", "wait 2");
         Assert.NotNull(At(1));
         Assert.Equal(1210, Game.Player.Money);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -155,7 +151,7 @@ public class CoreLoopTests
         Assert.Equal(eCarState.Standby, At(1).CarState);
         Assert.Contains("Text \"2/3\"", back);
         Assert.Contains("PerSecText \"4/SEC\"", back);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -173,7 +169,7 @@ public class CoreLoopTests
         Assert.Equal(5, Game.Player.MaxParkingSpaceCap);
         Assert.DoesNotContain("LevelUpView", Game.Do("show TopCanvas"));
         Assert.Contains("levelText \"2\"", Game.Do("show LevelBar"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -188,7 +184,7 @@ public class CoreLoopTests
         // With no free slot nothing drops.
         Game.Do("wait 60");
         Assert.Equal(4, Ships());
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -219,7 +215,7 @@ public class CoreLoopTests
         Assert.InRange(Game.Player.CarMgr.GetGlobalBuff("GlobalRushBuff").Survive, 100, 116);
         Assert.Contains("CarImage [ship_1_race]", Game.Do("show CarGroup"));
         Assert.Contains("SpeedTime \"01:", Game.Do("show SpeedUpBtn"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -232,7 +228,7 @@ public class CoreLoopTests
         Assert.Equal(11800, Game.Player.Money);
         Game.Do("wait 2");
         Assert.DoesNotContain("CollectNotifyView", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -249,7 +245,7 @@ public class CoreLoopTests
         Assert.Equal(20, Game.Player.Gem);
         Game.Do("tap ConfirmBtn", "wait 3");
         Assert.InRange(Game.Player.Money, 33400, 33500);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -261,6 +257,6 @@ public class CoreLoopTests
         double money = Game.Player.Money;
         Game.Do("tap closeBtn");
         Assert.Equal(money + 2400, Game.Player.Money);
-        NoErrors();
+        Game.NoErrors();
     }
 }

@@ -67,6 +67,11 @@ public static class Game
         Debug.LogMessage += (type, text) => { if (type == LogType.Exception) Errors.Add(text); };
     }
 
+    public static void NoErrors()
+    {
+        Assert.True(Errors.Count == 0, string.Join("\n", Errors));
+    }
+
     public static Player Player { get { return Main.Instance.GamePlayer; } }
 
     // Each game in this process starts with the game's statics as a new process would have them.

@@ -12,7 +12,6 @@ public class GuideTests
 
     static bool Masked { get { return MaskUIManager.Instance.GetComponent<Image>().enabled; } }
 
-    static void NoErrors() { Assert.True(Game.Errors.Count == 0, string.Join("\n", Game.Errors)); }
 
     // Runs the commands, then checks the guide step and that the hand (or nothing) is shown.
     static string Walk(int step, params string[] commands)
@@ -39,7 +38,7 @@ public class GuideTests
         Game.Do("tap TopCanvas/DialogView/CollectNotifyView/closeBtn", "wait 3");
         Assert.True(Game.Player.Money > 1000);
         Assert.False(Masked);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -89,7 +88,7 @@ public class GuideTests
             s = Walk(-1, "tap " + Guide + "PlotDialog/CloseButton", "wait 2");
             Assert.DoesNotContain("NewGuideView", s);
             Assert.True(Main.Instance.guideFinish);
-            NoErrors();
+            Game.NoErrors();
 
             Game.Do("quit");
             Game.Start(null, folder);
@@ -100,7 +99,7 @@ public class GuideTests
             Assert.Equal(LanguageType.德语, GlobalLanguageConfig.Instance.GetLanguageType);
             Assert.Equal(3, Game.Player.MaxCarLevel);
             Assert.Equal(1, Game.Player.PortLevel);
-            NoErrors();
+            Game.NoErrors();
         }
         finally
         {
@@ -117,7 +116,7 @@ public class GuideTests
         Game.Start(null, folder);
         Assert.DoesNotContain("NewGuideView", Game.Do("show TopCanvas"));
         Assert.True(Main.Instance.guideFinish);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -142,7 +141,7 @@ public class GuideTests
         s = Game.Do("wait 4", "show TopCanvas");
         Assert.Contains("GetView", s);
         Assert.Contains("Label \"+3\"", s);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -179,7 +178,7 @@ public class GuideTests
         Assert.True(Masked);
         Assert.DoesNotContain("SettingWindow", Game.Do("tap TopCanvas/DialogView/SettingWindow/Content/CloseBtn", "wait 1", "show TopCanvas"));
         Assert.False(Masked);
-        NoErrors();
+        Game.NoErrors();
     }
 
     static string Hint()
@@ -209,6 +208,6 @@ public class GuideTests
         Assert.Equal("quickBuyGuiding", Hint());
         Assert.DoesNotContain("FlexibleGuide", Game.Do("tap MainCanvas/EmptyArea", "wait 0.1", "show MainCanvas"));
         Assert.Null(Hint());
-        NoErrors();
+        Game.NoErrors();
     }
 }

@@ -30,7 +30,7 @@ public class HostTests
         Assert.Contains("ConfirmBtn", Game.Do("show TopCanvas/GetView"));
         Game.Do("tap TopCanvas/GetView/ConfirmBtn", "wait 2");
         Assert.Contains("Label \"(2/3)\"", Game.Do("tap TaskButton", "wait 1", "show TaskView"));
-        Assert.True(Game.Errors.Count == 0, string.Join("\n", Game.Errors));
+        Game.NoErrors();
     }
 
     // ---- hot update ----
@@ -71,7 +71,7 @@ public class HostTests
         };
         Engine.LateTick += point;
         Game.Start(Level9(), folder);
-        Assert.True(Game.Errors.Count == 0, string.Join("\n", Game.Errors));
+        Game.NoErrors();
     }
 
     static string RaftPrice()

@@ -9,10 +9,6 @@ public class ShopTests
     const string Works = "TopCanvas/ShopWindow/Content/ConstructionScrollView/Viewport/Content/ShopWindowConstructionItem#";
     const string Dhb = "TopCanvas/ConstructionFundsUI/";
 
-    static void NoErrors()
-    {
-        Assert.True(Game.Errors.Count == 0, string.Join("\n", Game.Errors));
-    }
 
     static Car InSlot(int slot)
     {
@@ -51,7 +47,7 @@ public class ShopTests
 
         Game.Do("tap TopCanvas/ShopWindow/Content/CloseBtn", "wait 1");
         Assert.DoesNotContain("ShopWindow", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -70,7 +66,7 @@ public class ShopTests
         Assert.Contains("BuyBtn (disabled)", Game.Do("show " + Ships + "1"));
         Game.Do("tap " + Ships + "1/BuyBtn");
         Assert.Equal(50, Game.Player.Money);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -85,7 +81,7 @@ public class ShopTests
         Assert.Equal(eCarState.ShopPak, InSlot(2).CarState);
         Assert.Equal(50000, Game.Player.Money);
         Assert.DoesNotContain("ShopWindow", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -116,7 +112,7 @@ public class ShopTests
         Assert.Equal(4, InSlot(3).Level);
         Assert.Equal(50000 - 926, Game.Player.Money);
         Assert.DoesNotContain("FreeUpgradeView", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -148,7 +144,7 @@ public class ShopTests
         double before = Game.Player.Money;
         Game.Do("tap MainCanvas/GamingUI/ShopGroup/BuyCarBtn");
         Assert.Equal(95, before - Game.Player.Money, 3);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -165,7 +161,7 @@ public class ShopTests
         Assert.Contains("constructionBtn\n    selectImage", shop);
         Assert.DoesNotContain("ShipScrollView", shop);
         Assert.DoesNotContain("PortView", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -187,7 +183,7 @@ public class ShopTests
         Assert.Contains("DHBText \"8\"", Game.Do("show TopCanvas/DHBBar"));
         Game.Do("tap " + Dhb + "CloseBtn", "wait 1");
         Assert.DoesNotContain("ConstructionFundsUI", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -200,7 +196,7 @@ public class ShopTests
         Game.Do("tap " + Dhb + "minBtn", "tap " + Dhb + "addBtn", "tap " + Dhb + "addBtn", "tap " + Dhb + "exchangeBtn");
         Assert.Equal(25000, Game.Player.Money);
         Assert.Equal(5, Game.Player.DHB);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -224,7 +220,7 @@ public class ShopTests
         Game.Do("tap BoostsBtn", "tap TopCanvas/TimePropShopUI/TimePropItem(Clone)#3/BuyBtn");
         Assert.Equal(80, Game.Player.Gem);
         Assert.Contains("CrystalShopView", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -250,7 +246,7 @@ public class ShopTests
         Assert.Contains("Label \"+330\"", Game.Do("show TopCanvas/GetView"));
         Game.Do("tap TopCanvas/GetView/ConfirmBtn", "wait 3");
         Assert.Equal(430, Game.Player.Gem);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -265,7 +261,7 @@ public class ShopTests
         Assert.Contains("MemberView", Game.Do("show TopCanvas"));
         Game.Do("tap TopCanvas/MemberView/CloseBtn", "wait 1", "tap GridAddimage");
         Assert.Contains("SubscribeNode", Game.Do("show TopCanvas/MemberView"));
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -294,7 +290,7 @@ public class ShopTests
         string button = Game.Do("show MainCanvas/GamingUI/SpeedUpBtn");
         Assert.Contains("SpeedUpBtn\n  SpeedUpBtn", button);
         Assert.DoesNotContain("SpeedingNode", button);
-        NoErrors();
+        Game.NoErrors();
     }
 
     [Fact]
@@ -315,6 +311,6 @@ public class ShopTests
         Assert.Equal((1, 1, 2), (paid, watched, closed));
         Assert.Contains("CrystalShopView", Game.Do("show TopCanvas"));
         Assert.DoesNotContain("SpeedUpConfirmView", Game.Do("show TopCanvas"));
-        NoErrors();
+        Game.NoErrors();
     }
 }

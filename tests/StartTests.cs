@@ -7,7 +7,7 @@ public class StartTests
     public void SavedGameStartsToMainScreen()
     {
         string folder = Game.Start(Game.Save(money: 12345, gem: 77, dhb: 3, level: 2, ships: new[] { "2:0", "1:1", "1:2:racing" }));
-        Assert.True(Game.Errors.Count == 0, string.Join("\n", Game.Errors));
+        Game.NoErrors();
         string screen = Game.Do("show");
         Assert.DoesNotContain("LoadingView", screen);
         Assert.Contains("MoneyText \"12.34K\"", screen);
