@@ -15,16 +15,12 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter { get; set; }
         // The object that took the pointer down (or the click handler), as in Unity's input module.
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
-        public int clickCount { get; set; }
     }
 
     public struct RaycastResult

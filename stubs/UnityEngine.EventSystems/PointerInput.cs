@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
                 DragStep(e);
             }
             Vector2 pos = ScreenPosition(to);
-            e.delta = pos - e.position;
             e.position = pos;
             e.pointerCurrentRaycast = new RaycastResult { gameObject = to };
             Enter(e, to);
@@ -42,15 +41,12 @@ namespace UnityEngine.EventSystems
             var e = new PointerEventData(EventSystem.current);
             e.pointerId = 0;
             e.position = ScreenPosition(go);
-            e.pressPosition = e.position;
             e.pointerCurrentRaycast = new RaycastResult { gameObject = go };
             e.eligibleForClick = true;
-            e.clickCount = 1;
             Enter(e, go);
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, e, ExecuteEvents.pointerDownHandler);
             if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             e.pointerPress = pressed;
-            e.rawPointerPress = go;
             e.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
             return e;
         }
@@ -63,7 +59,6 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute(e.pointerPress, e, ExecuteEvents.pointerUpHandler);
                 e.eligibleForClick = false;
                 e.pointerPress = null;
-                e.rawPointerPress = null;
             }
             ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.dragHandler);
         }
@@ -102,7 +97,6 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute(e.pointerPress, e, ExecuteEvents.pointerClickHandler);
             e.eligibleForClick = false;
             e.pointerPress = null;
-            e.rawPointerPress = null;
             if (e.pointerDrag != null && e.dragging)
                 ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.endDragHandler);
             e.dragging = false;

@@ -269,7 +269,7 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             // Behaviours made by posted actions (touch input, native messages) start now but first update next frame.
-            var updating = new HashSet<MonoBehaviour>(LiveBehaviours());
+            HashSet<MonoBehaviour> updating = s_Posted.Count > 0 ? new HashSet<MonoBehaviour>(LiveBehaviours()) : null;
             var posted = s_Posted.ToArray();
             s_Posted.Clear();
             foreach (var a in posted)
@@ -285,9 +285,9 @@ namespace UnityEngine
                 Call(mb, "Start");
             }
             foreach (var mb in live)
-                if (mb.m_Started && mb.isActiveAndEnabled && updating.Contains(mb)) Call(mb, "FixedUpdate");
+                if (mb.m_Started && mb.isActiveAndEnabled && (updating == null || updating.Contains(mb))) Call(mb, "FixedUpdate");
             foreach (var mb in live)
-                if (mb.m_Started && mb.isActiveAndEnabled && updating.Contains(mb)) Call(mb, "Update");
+                if (mb.m_Started && mb.isActiveAndEnabled && (updating == null || updating.Contains(mb))) Call(mb, "Update");
             foreach (var c in AllComponents())
             {
                 if (!(c is MonoBehaviour mb) || !mb.gameObject.activeInHierarchy) continue;
