@@ -110,7 +110,7 @@ public class Car
 				{
 					double tmpMoney = 0;
 					tmpMoney = MoneyBag;
-					Main.Instance.GamePlayer.Money += (long)tmpMoney * Main.Instance.GamePlayer.curIncomeMultiple;
+					Main.Instance.GamePlayer.Money += (long)tmpMoney;
 					Main.Instance.GamingUIView.EndPoint.OnAvtive((long)tmpMoney);
 					MoneyBag = 0;
 					_currentDistance = _currentDistance % 1000f;

@@ -1,6 +1,7 @@
 /*
  * Formats amounts in the short form of MoneyUnitEnum: plain digits under 1000, then two decimals
- * and a suffix per step of 1000 (1.5K, 20.25M, 3aa). Digits are cut, never rounded up.
+ * and a suffix per step of 1000 (1.5K, 20.25M, 3aa). Digits are cut, never rounded up; the floating
+ * error is rounded off first, so 2050 shows 2.05K.
  */
 using System;
 using System.Globalization;
@@ -11,7 +12,7 @@ public static class MoneyUnit
     {
         if (v < 1000)
         {
-            return Math.Floor(v).ToString(CultureInfo.InvariantCulture);
+            return Math.Floor(Math.Round(v, 4)).ToString(CultureInfo.InvariantCulture);
         }
 
         int unit = (int)MoneyUnitEnum.none;
@@ -20,7 +21,7 @@ public static class MoneyUnit
             v /= 1000;
             unit++;
         }
-        double cut = Math.Floor(v * 100) / 100;
+        double cut = Math.Floor(Math.Round(v * 100, 4)) / 100;
         return cut.ToString("0.##", CultureInfo.InvariantCulture) + ((MoneyUnitEnum)unit).ToString();
     }
 }

@@ -401,10 +401,6 @@ public class Player : MonoBehaviour
             levelUpData.Money = maxInfo.upgradeAwardMoney;
             levelUpData.Gem = maxInfo.upgradeAwardGem;
 
-            if (levelUpData.Money > 0) {
-                Money += (uint)levelUpData.Money;
-            }
-
             OnPlayerLevelUp(levelUpData);
             OnExperienceChange(0);
 
@@ -1133,10 +1129,6 @@ public class Player : MonoBehaviour
     public double EarningWhenPaused(float pausedTime)
     {
         double earning = CarMgr.GenerateMoneyWhenPaused(pausedTime, true);
-        if (earning > 0)
-        {
-            Money += earning;
-        }
         return earning;
     }
 

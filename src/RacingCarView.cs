@@ -137,6 +137,12 @@ public class RacingCarView : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void SetCarSpeedTail()
     {
+        LineRenderer line = SpeedTail.GetComponent<LineRenderer>();
+        if (line)
+        {
+            line.startColor = carData.TailColor;
+            line.endColor = carData.TailColor;
+        }
     }
 
     bool isShowTail = false;
@@ -154,7 +160,13 @@ public class RacingCarView : MonoBehaviour, IPointerClickHandler
 
     public void HidenSpeedTail()
     {
-
+        // Repeated calls do not deactivate the tail again.
+        if (!isShowTail)
+        {
+            return;
+        }
+        SpeedTail.gameObject.SetActive(false);
+        isShowTail = false;
     }
 
     /// <summary>

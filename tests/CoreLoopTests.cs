@@ -142,15 +142,26 @@ public class CoreLoopTests
         Assert.Contains("Text \"10\"", lap);
         Assert.Equal(1030, Game.Player.Money);
 
-        Game.Do("tap MainCanvas/CarGroup/car");
+        Assert.Contains("SpeedTail", Game.Do("tap MainCanvas/CarGroup/car", "wait 0.1", "show CarGroup"));
         Assert.Equal(200, Game.Player.GetRacingCars()[0].CarSpeed);
-        Game.Do("wait 2");
+        Assert.DoesNotContain("SpeedTail", Game.Do("wait 2", "show CarGroup"));
         Assert.Equal(100, Game.Player.GetRacingCars()[0].CarSpeed);
 
         string back = Game.Do("tap Btn1", "wait 0.5", "show RaceTrack", "show MoneyBar");
         Assert.Equal(eCarState.Standby, At(1).CarState);
         Assert.Contains("Text \"2/3\"", back);
         Assert.Contains("PerSecText \"4/SEC\"", back);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void IncomeBuffDoublesTheLapOnce()
+    {
+        Game.Start(Game.Save(money: 1000, ships: new[] { "1:0" }));
+        GetView.Create(QueueType.Normal, GetShowType.Coin_buff, 60);
+        Game.Do("wait 1", "tap TopCanvas/GetView/ConfirmBtn", "wait 0.5", "drag Btn0 RaceTrack");
+        Assert.Contains("Text \"20\"", Game.Do("wait 5", "show MainEffectLayer"));
+        Assert.Equal(1020, Game.Player.Money);
         Game.NoErrors();
     }
 
@@ -164,7 +175,9 @@ public class CoreLoopTests
         Assert.Contains("levelText \"2\"", view);
         Assert.Contains("RewardItemSlots", view);
         Assert.Contains("Text \"+500\"", view);
+        Assert.Equal(1000, Game.Player.Money);
         string grid = Game.Do("wait 1", "tap closeButton", "wait 3", "show CarGrid");
+        Assert.Equal(1500, Game.Player.Money);
         Assert.Contains("Btn4", grid);
         Assert.Equal(5, Game.Player.MaxParkingSpaceCap);
         Assert.DoesNotContain("LevelUpView", Game.Do("show TopCanvas"));
@@ -253,8 +266,11 @@ public class CoreLoopTests
     {
         Game.Start(Game.Save(money: 1000, ships: new[] { "1:0:racing", "2:1:racing" }));
         Assert.DoesNotContain("CollectNotifyView", Game.Do("pause 250", "wait 0.5", "show TopCanvas"));
+        double before = Game.Player.Money;
         Assert.Contains("RewardText \"+2.4K\"", Game.Do("pause 400", "wait 0.5", "show CollectNotifyView"));
+        // Nothing is paid before a button: at most a lap of each ship (10 and 20).
         double money = Game.Player.Money;
+        Assert.InRange(money, before, before + 30);
         Game.Do("tap closeBtn");
         Assert.Equal(money + 2400, Game.Player.Money);
         Game.NoErrors();

@@ -87,7 +87,7 @@ public class FeatureTests
     [Fact]
     public void WheelSpinsByAdOrGemsAndGivesEachPrize()
     {
-        Game.Start(Game.Save(gem: 100, maxCarLevel: 8, ships: new[] { "3:0:racing" }));
+        Game.Start(Game.Save(gem: 100, level: 2, maxCarLevel: 8, ships: new[] { "3:0:racing" }));
         string[] icons = { "", "[speed_buff]", "[coin_buff]", "[bottle3_big]", "[time1]", "[ruby_big]", "[time2]" };
         foreach (int prize in new[] { 3, 1, 2, 4, 5, 6 })
         {
@@ -99,7 +99,7 @@ public class FeatureTests
             double money = Game.Player.Money, income = Game.Player.GetAllShipMoneyPerSec();
             int ships = Ships();
             Game.Do("tap TopCanvas/GetView/ConfirmBtn", "wait 4");
-            if (prize == 3) Assert.Equal(ships + 3, Ships());
+            if (prize == 3) Assert.Equal(ships + 4, Ships());
             if (prize == 1) Assert.NotNull(Game.Player.CarMgr.GetGlobalBuff("GlobalRushBuff"));
             if (prize == 2) Assert.True(Game.Player.isIncomeMultiple);
             if (prize == 4) Assert.True(Game.Player.Money >= money + income * 2 * 3600);

@@ -12,6 +12,9 @@ public class RulesTests
         Assert.True(double.TryParse(MoneyUnit.MoneyToStr(250), out double back) && back == 250);
         Assert.Equal("1.5K", MoneyUnit.MoneyToStr(1500));
         Assert.Equal("12.34K", MoneyUnit.MoneyToStr(12345));
+        // The floating error is not cut: 2050 / 1000 * 100 is 204.999..., a price of 100 * 1.07f is 107.0000052.
+        Assert.Equal("2.05K", MoneyUnit.MoneyToStr(2050));
+        Assert.Equal("93", MoneyUnit.MoneyToStr(200 - 100 * 1.07f));
         Assert.Equal("2M", MoneyUnit.MoneyToStr(2e6));
         Assert.Equal("3aa", MoneyUnit.MoneyToStr(3e15));
     }

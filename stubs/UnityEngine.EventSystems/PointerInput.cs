@@ -64,19 +64,14 @@ namespace UnityEngine.EventSystems
         }
 
         // Unity's enter delivery: the new object and its parents below the root it shares with the old one.
-        // Stand-in rule: during a drag, when none of those handles the enter, the dragged object's own handler
-        // hears it, so a drop target without an enter handler of its own is still reported (pointerEnter is the target).
         static void Enter(PointerEventData e, GameObject target)
         {
             GameObject old = e.pointerEnter;
             if (old == target) return;
             GameObject common = CommonRoot(old, target);
             e.pointerEnter = target;
-            bool handled = false;
             for (Transform t = target.transform; t != null && t.gameObject != common; t = t.parent)
-                handled |= ExecuteEvents.Execute(t.gameObject, e, ExecuteEvents.pointerEnterHandler);
-            if (!handled && e.dragging && e.pointerDrag != null)
-                ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.pointerEnterHandler);
+                ExecuteEvents.Execute(t.gameObject, e, ExecuteEvents.pointerEnterHandler);
         }
 
         static GameObject CommonRoot(GameObject a, GameObject b)
