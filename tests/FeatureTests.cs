@@ -211,7 +211,7 @@ public class FeatureTests
         Assert.True(int.Parse(rank) > 100);
         Assert.Contains("MyRankText \"" + rank + "\"", board);
 
-        // An hour after joining the top rival's score is its base times 3600 seconds.
+        // An hour after joining the top rival's score is its base times the seconds since joining, read while the view opened.
         Game.Do("tap TopCanvas/RankView/CloseBtn", "wait 1");
         Game.Player.unlockRankTime = Game.Player.unlockRankTime.AddHours(-1);
         double before = (DateTime.UtcNow - Game.Player.unlockRankTime).TotalSeconds;
@@ -219,7 +219,7 @@ public class FeatureTests
         string top = Game.Do("show TopCanvas/RankView/InfoNode/ScrollView/Viewport/Content/RankItem#1/DNANode/CountText").Split('"')[1];
         double after = (DateTime.UtcNow - Game.Player.unlockRankTime).TotalSeconds;
         Assert.True(before > 3600);
-        Assert.Contains(top, new[] { RivalScore(before), RivalScore(after) });
+        Assert.Contains(top, Enumerable.Range(0, 101).Select(i => RivalScore(before + (after - before) * i / 100)));
         Game.NoErrors();
     }
 
