@@ -5,8 +5,8 @@
  * StartTurntable, which draws a result index from the weighted pool, sets the start time and
  * offset, and lets Update rotate the wheel along the curve. When the curve ends, TurntableFinish
  * grants the reward for that index and tears the window down. Closing without spinning does the
- * same cleanup without a reward, and both exits clear the open flag and advance
- * QueueActionManager.
+ * same cleanup without a reward, and both exits clear the open flag, advance
+ * QueueActionManager and run the close callback given to the creator.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -63,6 +63,8 @@ public class BoxView : MonoBehaviour
 
     private RandomPool m_randomPool;
 
+    System.Action _onCloseWindow;
+
     public static void CreateBoxView(Transform parent, System.Action OnCloseWindow = null)
     {
         QueueActionManager.AddAction("BoxView", () =>
@@ -83,7 +85,7 @@ public class BoxView : MonoBehaviour
                         comp = prefab.gameObject.AddComponent<BoxView>();
                     }
 
-                    comp.Setup();
+                    comp.Setup(OnCloseWindow);
                 }
 
             });
@@ -298,6 +300,11 @@ public class BoxView : MonoBehaviour
          QueueActionManager.Next();
 
         Main.Instance.GamingUIView.SetTopPartToMainParent();
+
+        if (_onCloseWindow != null)
+        {
+            _onCloseWindow();
+        }
         
     }
 
@@ -353,6 +360,8 @@ public class BoxView : MonoBehaviour
 
     public void Setup(System.Action OnCloseWindow = null)
     {
+        _onCloseWindow = OnCloseWindow;
+
         _turntableObj = transform.Find("Turntable").gameObject;
 
         _turnTran =_turntableObj.transform.Find("TurntableNode/Wheel").transform;
@@ -396,6 +405,11 @@ public class BoxView : MonoBehaviour
         QueueActionManager.Next();
 
         Main.Instance.GamingUIView.SetTopPartToMainParent();
+
+        if (_onCloseWindow != null)
+        {
+            _onCloseWindow();
+        }
     }
 
     void EnableAllBtn(bool b)

@@ -224,7 +224,7 @@ public class Car
 
     public double GetCurMoneyPerSec()
     {
-        return ConfigData.lapReward / GetMoneyRatio;
+        return ConfigData.lapReward * GetMoneyRatio;
     }
 
 

@@ -236,7 +236,7 @@ public class CarManager
     {
         // 获取竞速车辆列表
         var cars = GetRacingCars();
-        float money = 0;
+        double money = 0;
 
 
         // 大于0.5小时按0.5小时计算

@@ -14,7 +14,7 @@ public class CollectNotifyView : MonoBehaviour
 {
     /// <summary>
     /// Set only at the end of Setup, so OnDestroy advances the queue only for a popup that was
-    /// actually set up.
+    /// actually set up; cleared when a button has already advanced it.
     /// </summary>
     bool _isInit;
     
@@ -167,6 +167,7 @@ public class CollectNotifyView : MonoBehaviour
             
             DestroyObject(gameObject);
 
+            _isInit = false;
             QueueActionManager.Next();
         }
     }
@@ -184,6 +185,7 @@ public class CollectNotifyView : MonoBehaviour
             
                 DestroyObject(gameObject);
                 
+                _isInit = false;
                 QueueActionManager.Next();
             }, () =>
             {
@@ -200,6 +202,7 @@ public class CollectNotifyView : MonoBehaviour
             
             DestroyObject(gameObject);
                 
+            _isInit = false;
             QueueActionManager.Next();
         }
     }
@@ -211,6 +214,7 @@ public class CollectNotifyView : MonoBehaviour
         
         DestroyObject(gameObject);
         
+        _isInit = false;
         QueueActionManager.Next();
     }
 

@@ -142,12 +142,14 @@ public class DHBView : MonoBehaviour
         double coinMax = Main.Instance.GamePlayer.Money / 10000;
         coinCount = coinMax;
         RefreshText();
+        CheckExchangeBtn();
     }
 
     void OnMinClick()
     {
         coinCount = 1;
         RefreshText();
+        CheckExchangeBtn();
     }
 
     void OnExchangeClick()
@@ -216,6 +218,7 @@ public class DHBView : MonoBehaviour
             coinCount = parsed;
         }
         RefreshText();
+        CheckExchangeBtn();
     }
 
     public void CheckExchangeBtn()

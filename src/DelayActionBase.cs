@@ -12,6 +12,7 @@ public class DelayActionBase
     public DelayActionBase(string name, Action action)
     {
         dead = false;
+        this.name = name;
         // Default object hash of this instance.
         hash = GetHashCode();
         this.action = action;

@@ -236,7 +236,7 @@ public class DialogManger
     public void OpenNewCarshowDialog(Action closeAction = null)
     {
         _root.transform.SetAsLastSibling();
-        NewCarshowUIView.CreateNewCarshowUI(_root.transform, Main.Instance.GamePlayer.MaxCarLevel, null);
+        NewCarshowUIView.CreateNewCarshowUI(_root.transform, Main.Instance.GamePlayer.MaxCarLevel, closeAction);
     }
 
     public void OpenCollectNotifyViewDialog(double money)

@@ -106,12 +106,12 @@ public class DragingImgView : MonoBehaviour
      }
      public void ShowDragingImage(Sprite sp, int level, Rect rect)
      {
-         m_image.rectTransform.sizeDelta = new Vector2(rect.width, rect.height);
          m_image.enabled = true;
          m_image.sprite = sp;
-         // SetNativeSize runs after the size is taken from the rect, so the sprite's own size wins
-         // whenever a sprite is set.
+         // The size is taken from the rect after SetNativeSize, so the rect wins over the sprite's
+         // own size.
          m_image.SetNativeSize();
+         m_image.rectTransform.sizeDelta = new Vector2(rect.width, rect.height);
          m_text.enabled = level >= 0;
          m_text.text = level.ToString();
      }

@@ -185,7 +185,7 @@ public class FreeUpgradeView : MonoBehaviour
         }
         else
         {
-            Main.Instance.GamePlayer.Gem -= 3; // 宝石3颗
+            Main.Instance.GamePlayer.Gem -= Main.Instance.ConfigMgr.GetConfig<GameParamConfig>().openBoxCostGemCount;
             CreateCar();
 
             Main.Instance.GamingUIView.ShopWindow.gameObject.SetActive(false);

@@ -434,6 +434,14 @@ public class GamingUIView : MonoBehaviour {
 
 	void OnDestroy() {
 		Main.Instance.GamePlayer.OnLanguageTagChanged -= _onLanguageChanged;
+		if (_isInit) {
+			Main.Instance.GamePlayer.OnMoneyChange -= MoneyBar.UpdateMoney;
+			Main.Instance.GamePlayer.OnMoneyChange -= TopMoneyBar.UpdateMoney;
+			Main.Instance.GamePlayer.OnMoneyChange -= ShopGroup.UpdateMainShopButton;
+			Main.Instance.GamePlayer.OnGemChange -= GemBar.UpdateGem;
+			Main.Instance.GamePlayer.OnDHBChange -= DHBBar.UpdateDHB;
+			Main.Instance.GamePlayer.OnExperienceChange -= ExpBar.UpdateExp;
+		}
 	}
 
 	#region car arrow
@@ -591,7 +599,10 @@ public class GamingUIView : MonoBehaviour {
                             {
                                 callBack();
                             }
-                            eff.transform.GetComponent<ParticleSystem>().Pause();
+                            if (eff.transform.GetComponent<ParticleSystem>() != null)
+                            {
+                                eff.transform.GetComponent<ParticleSystem>().Pause();
+                            }
                         });
                     }
                 });

@@ -67,21 +67,21 @@ public class HotUpdate {
 
             if (string.IsNullOrEmpty(wNetVer.error) && wNetVer.isDone) {
                 // 获取本地的 version
-                WWW wLocalVer = new WWW(downVerPath);
+                WWW wLocalVer = new WWW("file://" + downVerPath);
                 yield return wLocalVer;
 
-                if (wLocalVer.text != wNetVer.text) {
+                if (wLocalVer.text != wNetVer.text || !File.Exists(downABPath)) {
                     // 不相同表示：修改了，则保存到本地
                     if (!File.Exists(downVerPath)) {
                         Directory.CreateDirectory(directoryPath);
                     }
-                    File.WriteAllBytes(downVerPath, wNetVer.bytes);
 
                     // 连接网上资源
                     WWW netABW = new WWW(abNetURL);
                     yield return netABW;
                     if (string.IsNullOrEmpty(netABW.error) && netABW.isDone) {
-                        File.WriteAllBytes(downABPath, netABW.bytes);                        
+                        File.WriteAllBytes(downABPath, netABW.bytes);
+                        File.WriteAllBytes(downVerPath, wNetVer.bytes);
                         object[] objs = netABW.assetBundle.LoadAllAssets();
                         getDataFromNetSuccess = true;
                         Main.Instance.ConfigMgr.init(objs);

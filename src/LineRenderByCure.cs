@@ -30,8 +30,7 @@ public class LineRenderByCure : MonoBehaviour
         currentCarDistance += Offset;
         for (int i = 0; i < Line.positionCount; i++)
         {
-            currentCarDistance += i * distance;
-            posTmp = Path.EvaluatePositionAtUnit(currentCarDistance, GEVPathBase.PositionUnits.Distance);
+            posTmp = Path.EvaluatePositionAtUnit(currentCarDistance + i * distance, GEVPathBase.PositionUnits.Distance);
             Line.SetPosition(i, posTmp);
         }
     }

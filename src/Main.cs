@@ -488,7 +488,7 @@ public class Main : MonoBehaviour
     public void StartDoubleSpeedCheck()
     {
         float time = 1;
-        DelayBySeconds delayDoubleSpeedAction = new DelayBySeconds(time, () =>
+        doubelSpeedTimeOut = new DelayBySeconds(time, () =>
         {
             if (GamingUIView.SpeedUpBtn)
             {
@@ -496,7 +496,7 @@ public class Main : MonoBehaviour
             }
         });
 
-        DelayActionManager.Instance.AddDelayAction(delayDoubleSpeedAction);
+        DelayActionManager.Instance.AddDelayAction(doubelSpeedTimeOut);
     }
 	
 	public void OpenBox()

@@ -105,7 +105,7 @@ public class MemberView : MonoBehaviour {
     private void GetRubySucces() {
         Main.Instance.isObtainMemberDailyAward = true;
         Main.Instance.GamePlayer.obtainMemberDailyAwardDay = DateTime.UtcNow.DayOfYear;
-        GetView.Create(QueueType.Normal, GetShowType.Ruby, 10);
+        GetView.Create(QueueType.Normal, GetShowType.Ruby, Main.Instance.GamePlayer.vipConfig.dailyRubyAward);
         notObtain.gameObject.SetActive(false);
         obtained.gameObject.SetActive(true);
         OnCloseBtnClick();

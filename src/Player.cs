@@ -718,7 +718,7 @@ public class Player : MonoBehaviour
     public void CarSelling(Car car, float ratio)
     {
         CarMgr.RemoveCar(car);
-        uint price = (uint)(car.Price * ratio);
+        double price = Math.Floor(car.Price * ratio);
         Money += price;
         if (OnCarSell != null)
         {
@@ -813,7 +813,7 @@ public class Player : MonoBehaviour
 
         public void RemovePlayerSaveData(PlayerSaveData playerSaveData)
         {
-            if (PlayerSaveDatas != null && PlayerSaveDatas.Length > 0)
+            if (PlayerSaveDatas != null && Array.IndexOf(PlayerSaveDatas, playerSaveData) >= 0)
             {
                 PlayerSaveData[] arr = new PlayerSaveData[PlayerSaveDatas.Length - 1];
                 int k = 0;
@@ -880,7 +880,7 @@ public class Player : MonoBehaviour
         public int obtainMemberDailyAwardDay = 0; // 上次领取会员日奖励时间
 
         public List<RankData> rankDatas;
-        public DateTime unlockRankTime;
+        public long unlockRankTime;
 
         public TaskData loginTaskSaveData;
         public List<TaskData> achievementTaskSaveData;
@@ -966,7 +966,7 @@ public class Player : MonoBehaviour
         rankDatas = _currentSaveData.rankDatas;
         joinRank = _currentSaveData.joinRank;
         obtainMemberDailyAwardDay = _currentSaveData.obtainMemberDailyAwardDay;
-        unlockRankTime = _currentSaveData.unlockRankTime;
+        unlockRankTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(_currentSaveData.unlockRankTime);
         _MaxCarLevel = _currentSaveData.maxCarLevel;
 
         // 还原日常任务
@@ -1082,7 +1082,7 @@ public class Player : MonoBehaviour
         _currentSaveData.rankDatas = rankDatas;
         _currentSaveData.joinRank = joinRank;
         _currentSaveData.obtainMemberDailyAwardDay = obtainMemberDailyAwardDay;
-        _currentSaveData.unlockRankTime = unlockRankTime;
+        _currentSaveData.unlockRankTime = DateTimeToUnixTimestamp(unlockRankTime);
 
         _currentSaveData.dailyTaskSaveData = TaskManager.Instance.dailyTaskData;
         _currentSaveData.achievementTaskSaveData = TaskManager.Instance.achievementTaskData;

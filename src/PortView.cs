@@ -67,10 +67,12 @@ public class PortView : MonoBehaviour
 
     public void Setup()
     {
-        //如果港口等级为0，不进行操作
         if (Main.Instance.GamePlayer.PortLevel < 1)
         {
-            // At level 0 nothing is bound, no labels are filled and the mask is not turned on.
+            // At level 0 nothing is bound, no labels are filled and the mask is not turned on; the
+            // popup closes at once and lets the next queued popup run.
+            Destroy(this.gameObject);
+            QueueActionManager.Next();
             return;
         }
         levelUpBtn = transform.Find("levelUpBtn").GetComponent<Button>();

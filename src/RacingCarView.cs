@@ -204,7 +204,7 @@ public class RacingCarView : MonoBehaviour, IPointerClickHandler
         if (result != null)
         {
             //恢复位置信息
-            m_Position = m_Path.PathLength * (this.carData._currentDistance / 1000);
+            m_Position = -m_Path.PathLength * (this.carData._currentDistance / 1000);
             transform.position = m_Path.EvaluatePositionAtUnit(m_Position, m_PositionUnits);
             transform.rotation = m_Path.EvaluateOrientationAtUnit(m_Position, m_PositionUnits);
             transform.Rotate(Roffset);

@@ -132,6 +132,7 @@ public class RescueShipView : MonoBehaviour
         _freeBtn.onClick.AddListener(OnFreeClick);
         _rubyBtn.onClick.AddListener(OnRubyBtnClick);
         _closeBtn.onClick.AddListener(OnCloseClick);
+        _rubyPrice.text = Main.Instance.ConfigMgr.GetConfig<GameParamConfig>().speedUpCostGemCount.ToString();
         _isInit = true;
     }
     

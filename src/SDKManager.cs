@@ -170,7 +170,7 @@ public class SDKManager : MonoBehaviour
         if (!_isInit) return;
         try
         {
-            string id = Time.realtimeSinceStartup.GetHashCode().ToString();
+            string id = Guid.NewGuid().ToString("N");
             _addActionToCache(id, () =>
             {
                 if (callback != null)
@@ -210,7 +210,7 @@ public class SDKManager : MonoBehaviour
         try
         {
 
-            string id = Time.realtimeSinceStartup.GetHashCode().ToString();
+            string id = Guid.NewGuid().ToString("N");
             _addActionToCache(id, () =>
             {
                 if (onSuccess != null)
@@ -277,7 +277,7 @@ public class SDKManager : MonoBehaviour
         if (!_isInit) return;
         try
         {
-            string id = Time.realtimeSinceStartup.GetHashCode().ToString();
+            string id = Guid.NewGuid().ToString("N");
             _addActionToCache(id, onSuccess, onFail);
             switch (_platform)
             {

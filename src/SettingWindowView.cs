@@ -128,6 +128,7 @@ public class SettingWindowView : MonoBehaviour
 		if (_onClose != null)
 		{
 			_onClose();
+			_onClose = null;
 		}
 	}
 

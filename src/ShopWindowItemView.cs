@@ -221,7 +221,7 @@ public class ShopWindowItemView : MonoBehaviour {
         ShopWindowItemViewState curState = ShopWindowItemViewState.Normal;
         if (Main.Instance.GamePlayer.MaxCarLevel < _info.openLevel) {
             curState = ShopWindowItemViewState.Locked;
-        } else if (_info.Price > Main.Instance.GamePlayer.Money) {
+        } else if ((Main.Instance.GamePlayer.discountCardLevel > 0 ? _info.Price * Main.Instance.ConfigMgr.GetConfig<GameParamConfig>().discountCardDatas[Main.Instance.GamePlayer.discountCardLevel - 1].decrease : _info.Price) > Main.Instance.GamePlayer.Money) {
             curState = ShopWindowItemViewState.NomoreMenoyToBuy;
         }
 
@@ -311,7 +311,7 @@ public class ShopWindowItemView : MonoBehaviour {
         }
     }
     public void SetBuyBtnGray() {
-        if (_info.Price > Main.Instance.GamePlayer.Money) {
+        if ((Main.Instance.GamePlayer.discountCardLevel > 0 ? _info.Price * Main.Instance.ConfigMgr.GetConfig<GameParamConfig>().discountCardDatas[Main.Instance.GamePlayer.discountCardLevel - 1].decrease : _info.Price) > Main.Instance.GamePlayer.Money) {
             _dna.color = new Color(0.4f, 0.4f, 0.4f, 0.7f);
             _priceLabel.color = new Color(0.3f, 0.3f, 0.3f, 0.7f);
             _buyButton.interactable = false;

@@ -64,7 +64,7 @@ public class SpritesCacheManager
 						}
 					}
 				}
-				finishCallback(output, objs);
+				finishCallback(output, param);
 			});
 		}
 

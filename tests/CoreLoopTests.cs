@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
@@ -237,10 +238,15 @@ public class CoreLoopTests
         // An hour away counts as the half-hour cap: 1800 s at 2 + 4 per second.
         Game.Start(Game.Save(money: 1000, quitSecondsAgo: 3600, ships: new[] { "1:0:racing", "2:1:racing" }));
         Assert.Contains("RewardText \"+10.8K\"", Game.Do("show CollectNotifyView"));
+        var shown = new List<string>();
+        QueueActionManager.AddAction("a", () => shown.Add("a"));
+        QueueActionManager.AddAction("b", () => shown.Add("b"));
         Game.Do("tap closeBtn");
         Assert.Equal(11800, Game.Player.Money);
         Game.Do("wait 2");
         Assert.DoesNotContain("CollectNotifyView", Game.Do("show TopCanvas"));
+        // Closed, it lets the next queued popup in, and only that one.
+        Assert.Equal(new[] { "a" }, shown);
         Game.NoErrors();
     }
 

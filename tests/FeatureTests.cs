@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -113,6 +114,34 @@ public class FeatureTests
     }
 
     [Fact]
+    public void PopupsCallTheirCloseCallbackOnceAndThePortPopupNeverHoldsTheQueue()
+    {
+        Game.Start(Game.Save(gem: 100, level: 2, maxCarLevel: 4, ships: new[] { "3:0:racing" }));
+        int box = 0, ship = 0, settings = 0;
+        BoxView.CreateBoxView(Main.Instance.TopCanvas.transform, () => box++);
+        Game.Do("wait 1", "tap TopCanvas/BoxView/closeButton", "wait 1");
+        Assert.Equal(1, box);
+        OnlyPrize(5);
+        BoxView.CreateBoxView(Main.Instance.TopCanvas.transform, () => box++);
+        Game.Do("wait 1", "tap TopCanvas/BoxView/Turntable/FreeOpenButton", "wait 4", "tap TopCanvas/GetView/ConfirmBtn", "wait 2");
+        Assert.Equal(2, box);
+        DialogManger.Instance.OpenNewCarshowDialog(() => ship++);
+        Game.Do("wait 4", "tap TopCanvas/DialogView/NewCarShowUI/closeButton", "wait 1");
+        Assert.Equal(1, ship);
+        DialogManger.Instance.OpenSettingWindowDialog(() => settings++);
+        Game.Do("wait 1", "tap " + Settings + "CloseBtn", "wait 1");
+        Assert.Equal(1, settings);
+
+        // Below port level 1 the port popup closes at once and the queue goes on.
+        var shown = new List<string>();
+        PortView.Create();
+        QueueActionManager.AddAction("next", () => shown.Add("next"));
+        Assert.Equal(new[] { "next" }, shown);
+        Assert.DoesNotContain("PortView", Game.Do("wait 0.5", "show TopCanvas"));
+        Game.NoErrors();
+    }
+
+    [Fact]
     public void RewardPopupConfirmsEachCallerTypeAndIncomeBuffRunsOut()
     {
         Game.Start(Game.Save(money: 1000, ships: new[] { "1:0" }));
@@ -195,7 +224,7 @@ public class FeatureTests
     public void RankOpensOnceUnlockedJoinsAndRivalsGrowWithTime()
     {
         string rivals = ",\"rankDatas\":[" + string.Join(",", Enumerable.Range(0, 100).Select(i => "{\"name\":\"" + (1000 + i) + "\",\"gold\":0}")) + "]";
-        Game.Start(Game.Save(maxCarLevel: 5, extra: rivals, ships: new[] { "5:0", "5:1", "3:2:racing" }));
+        string folder = Game.Start(Game.Save(maxCarLevel: 5, extra: rivals, ships: new[] { "5:0", "5:1", "3:2:racing" }));
         Assert.DoesNotContain("RankBtn", Game.Do("show MainCanvas/GamingUI/TopRightGroup"));
         Game.Do("drag " + Grid + "Area0/Btn0 " + Grid + "Area0/Btn1", "wait 4", "tap TopCanvas/DialogView/NewCarShowUI/closeButton",
             "wait 2", "tap TopCanvas/DialogView/LevelUpView/closeButton", "wait 4");
@@ -221,6 +250,12 @@ public class FeatureTests
         Assert.True(before > 3600);
         Assert.Contains(top, Enumerable.Range(0, 101).Select(i => RivalScore(before + (after - before) * i / 100)));
         Game.NoErrors();
+
+        // The time of joining is saved: the rivals go on from there after a restart.
+        DateTime joined = Game.Player.unlockRankTime;
+        Game.Do("quit");
+        Game.Start(null, folder);
+        Assert.Equal(joined, Game.Player.unlockRankTime, TimeSpan.FromSeconds(1));
     }
 
     static void PickLanguage(string item)

@@ -30,6 +30,13 @@ public class HostTests
         Assert.Contains("ConfirmBtn", Game.Do("show TopCanvas/GetView"));
         Game.Do("tap TopCanvas/GetView/ConfirmBtn", "wait 2");
         Assert.Contains("Label \"(2/3)\"", Game.Do("tap TaskButton", "wait 1", "show TaskView"));
+
+        // Two requests in one frame are each answered.
+        int first = 0, second = 0;
+        SDKManager.Instance.RequestAd(SDKManager.AdPlaceEnum.OpenBox, () => first++);
+        SDKManager.Instance.RequestAd(SDKManager.AdPlaceEnum.OpenBox, () => second++);
+        Game.Do("wait 0.5");
+        Assert.Equal((1, 1), (first, second));
         Game.NoErrors();
     }
 
@@ -82,12 +89,9 @@ public class HostTests
         return item.Substring(at, item.IndexOf('"', at) - at);
     }
 
-    [Fact]
-    public void HotUpdateDownloadsTheBundleAndTheNextStartLoadsTheCache()
+    // A server at url answering version "v2" and the bundle that bundle() gives (none: 404), noting each path asked.
+    static HttpListener Serve(string url, List<string> requests, Func<byte[]> bundle)
     {
-        var requests = new List<string>();
-        byte[] bundle = Bundle(55);
-        string url = "http://127.0.0.1:" + FreePort();
         var listener = new HttpListener();
         listener.Prefixes.Add(url + "/");
         listener.Start();
@@ -100,7 +104,7 @@ public class HostTests
                     HttpListenerContext context = listener.GetContext();
                     string path = context.Request.Url.AbsolutePath;
                     lock (requests) requests.Add(path);
-                    byte[] body = path == Version ? Encoding.UTF8.GetBytes("v2") : path == Config ? bundle : null;
+                    byte[] body = path == Version ? Encoding.UTF8.GetBytes("v2") : path == Config ? bundle() : null;
                     if (body == null) context.Response.StatusCode = 404;
                     else context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
@@ -109,6 +113,16 @@ public class HostTests
             catch (HttpListenerException) { }
             catch (ObjectDisposedException) { }
         }) { IsBackground = true }.Start();
+        return listener;
+    }
+
+    [Fact]
+    public void HotUpdateDownloadsTheBundleAndTheNextStartLoadsTheCache()
+    {
+        var requests = new List<string>();
+        byte[] bundle = Bundle(55);
+        string url = "http://127.0.0.1:" + FreePort();
+        var listener = Serve(url, requests, () => bundle);
         try
         {
             string folder = Path.Combine(Path.GetTempPath(), "mergeship-test-" + Guid.NewGuid().ToString("N"));
@@ -122,6 +136,35 @@ public class HostTests
             requests.Clear();
             StartWithServer(url, folder);
             Assert.Equal(new[] { Version }, requests);
+            Assert.Equal("55", RaftPrice());
+        }
+        finally
+        {
+            listener.Close();
+        }
+    }
+
+    [Fact]
+    public void AVersionIsKeptOnlyWithItsBundle()
+    {
+        var requests = new List<string>();
+        byte[] bundle = null;
+        string url = "http://127.0.0.1:" + FreePort();
+        var listener = Serve(url, requests, () => bundle);
+        try
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "mergeship-test-" + Guid.NewGuid().ToString("N"));
+            string version = Path.Combine(folder, "hotUpdate", "version.txt");
+            StartWithServer(url, folder);
+            Assert.False(File.Exists(version));
+            Assert.Equal("100", RaftPrice());
+
+            // A kept version whose bundle is gone downloads the bundle again.
+            bundle = Bundle(55);
+            File.WriteAllText(version, "v2");
+            requests.Clear();
+            StartWithServer(url, folder);
+            Assert.Equal(new[] { Version, Config }, requests);
             Assert.Equal("55", RaftPrice());
         }
         finally

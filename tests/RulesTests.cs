@@ -20,6 +20,18 @@ public class RulesTests
     }
 
     [Fact]
+    public void ShipMoneyFollowsTheMoneyRatioAndSalesKeepBigPrices()
+    {
+        Game.Start(Game.Save(maxCarLevel: 26, ships: new[] { "1:0:racing", "25:1" }));
+        Car racer = Game.Player.CarMgr.AllCars[0];
+        racer.GetMoneyRatio = 1.1f;
+        Assert.Equal(racer.GenerateMoney(1f), racer.GetCurMoneyPerSec(), 3);
+        double money = Game.Player.Money;
+        Game.Player.CarSelling(Game.Player.CarMgr.AllCars[1], 1f);
+        Assert.Equal(money + 5.41e9, Game.Player.Money);
+    }
+
+    [Fact]
     public void PopupQueueShowsOneAtATimeInOrder()
     {
         Game.Start(Game.Save(ships: new[] { "1:0" }));

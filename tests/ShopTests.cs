@@ -70,6 +70,21 @@ public class ShopTests
     }
 
     [Fact]
+    public void DiscountedPriceInReachEnablesTheBuyButton()
+    {
+        Game.Start(Game.Save(money: 97, level: 3, maxCarLevel: 4, extra: ",\"discountCardLevel\":1", ships: new[] { "1:0" }));
+        Game.Do("tap ShopMenuBtn");
+        Assert.Contains("BuyBtn\n    Label \"95\"", Game.Do("show " + Ships + "1"));
+        // Coins spent elsewhere while the shop is open, still covering the discounted price.
+        Game.Player.Money = 96;
+        Assert.DoesNotContain("(disabled)", Game.Do("show " + Ships + "1/BuyBtn"));
+        Game.Do("tap " + Ships + "1/BuyBtn", "wait 0.5");
+        Assert.Equal(1, Game.Player.Money, 3);
+        Assert.Equal(eCarState.ShopPak, InSlot(1).CarState);
+        Game.NoErrors();
+    }
+
+    [Fact]
     public void FreeButtonComesAfterItsIntervalAndGivesABoxForAnAd()
     {
         Game.Start(Game.Save(level: 3, maxCarLevel: 4, ships: new[] { "1:0", "2:1" }));
@@ -104,7 +119,7 @@ public class ShopTests
         NextRoll(0.2f, true);
         Game.Do(dinghy, "tap TopCanvas/FreeUpgradeView/RubyUpgradeBtn", "wait 0.5");
         Assert.Equal(5, InSlot(2).Level);
-        Assert.Equal(97, Game.Player.Gem);
+        Assert.Equal(90, Game.Player.Gem);
 
         Game.Do("tap ShopMenuBtn");
         NextRoll(0.2f, true);
@@ -187,15 +202,23 @@ public class ShopTests
     }
 
     [Fact]
-    public void DhbAmountPastTheCoinsCannotBeExchanged()
+    public void DhbExchangeButtonFollowsTheAmountHoweverItIsSet()
     {
-        Game.Start(Game.Save(money: 25000, dhb: 5, ships: new[] { "1:0" }));
-        Game.Do("tap MainCanvas/GamingUI/DHBBar/addBtn", "type " + Dhb + "InputField 3", "tap " + Dhb + "exchangeBtn");
-        Assert.Contains("Label \"no money!\"", Game.Do("show TopCanvas/DialogView"));
-        // Set with the plus button the exchange button turns off.
-        Game.Do("tap " + Dhb + "minBtn", "tap " + Dhb + "addBtn", "tap " + Dhb + "addBtn", "tap " + Dhb + "exchangeBtn");
-        Assert.Equal(25000, Game.Player.Money);
-        Assert.Equal(5, Game.Player.DHB);
+        Game.Start(Game.Save(money: 45000, dhb: 5, ships: new[] { "1:0" }));
+        // Typed past the coins the exchange button turns off.
+        Game.Do("tap MainCanvas/GamingUI/DHBBar/addBtn", "type " + Dhb + "InputField 5", "tap " + Dhb + "exchangeBtn");
+        Assert.DoesNotContain("no money!", Game.Do("show TopCanvas/DialogView"));
+        Assert.Equal(45000, Game.Player.Money);
+        // Min, a typed amount and Max each turn it on again once the amount is in reach.
+        Game.Do("tap " + Dhb + "minBtn", "tap " + Dhb + "exchangeBtn");
+        Assert.Equal(35000, Game.Player.Money);
+        Game.Do("tap " + Dhb + "addBtn", "tap " + Dhb + "addBtn", "tap " + Dhb + "addBtn", "tap " + Dhb + "exchangeBtn");
+        Assert.Equal(35000, Game.Player.Money);
+        Game.Do("type " + Dhb + "InputField 2", "tap " + Dhb + "exchangeBtn");
+        Assert.Equal(15000, Game.Player.Money);
+        Game.Do("tap " + Dhb + "addBtn", "tap " + Dhb + "addBtn", "tap " + Dhb + "maxBtn", "tap " + Dhb + "exchangeBtn");
+        Assert.Equal(0, Game.Player.Money);
+        Assert.Equal(9.5, Game.Player.DHB);
         Game.NoErrors();
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW and AssetBundle (engine not available here): a real HTTP GET or file read;
+// Stand-in for UnityEngine.WWW and AssetBundle (engine not available here): a real HTTP GET or file:// read;
 // a bundle is a JSON object {"ConfigClassName": {fields}, ...} that LoadAllAssets turns into config objects.
 using System;
 using System.Collections.Generic;
@@ -33,9 +33,13 @@ namespace UnityEngine
                         else bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
                     }
                 }
+                else if (url.StartsWith("file://"))
+                {
+                    bytes = File.ReadAllBytes(url.Substring(7));
+                }
                 else
                 {
-                    bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
+                    error = "unsupported URL";
                 }
             }
             catch (Exception e)
