@@ -106,14 +106,13 @@ public class Car
 			{
 				_currentDistance += _carSpeed * Time.deltaTime;
                 MoneyBag += GenerateMoneyWithBuff(Time.deltaTime);
-				if(_currentDistance >= 1000f)
+				if(_currentDistance >= CourtManager.LapLength)
 				{
-					double tmpMoney = 0;
-					tmpMoney = MoneyBag;
+					double tmpMoney = MoneyBag;
 					Main.Instance.GamePlayer.Money += (long)tmpMoney;
 					Main.Instance.GamingUIView.EndPoint.OnAvtive((long)tmpMoney);
 					MoneyBag = 0;
-					_currentDistance = _currentDistance % 1000f;
+					_currentDistance = _currentDistance % CourtManager.LapLength;
 				}
 			}
                 break;
@@ -127,7 +126,7 @@ public class Car
         for (int i = 0; i < _localBuffs.Count; i++)
         {
             BuffComponent buffComp = _localBuffs[i];
-            if (buffComp.Enable == true)
+            if (buffComp.Enable)
             {
                     buffComp.m_DoBuffEffect(deltaTime, this);
                 if (buffComp.Dead)
@@ -217,9 +216,7 @@ public class Car
     {
         if (seconds <= 0)
             return 0f;
-        double result = 0;
-        result = ConfigData.lapReward * _carSpeed / ConfigData.baseSpeed * seconds * GetMoneyRatio * Main.Instance.GamePlayer.speedUpMultiple * Main.Instance.GamePlayer.curIncomeMultiple; 
-        return result;
+        return ConfigData.lapReward * _carSpeed / ConfigData.baseSpeed * seconds * GetMoneyRatio * Main.Instance.GamePlayer.speedUpMultiple * Main.Instance.GamePlayer.curIncomeMultiple;
     }
 
     public double GetCurMoneyPerSec()

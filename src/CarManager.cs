@@ -375,7 +375,7 @@ public class CarManager
         {
             AllCars[index] = newcar;            //插槽车辆设置为新车辆
             newcar.SlotIndex = index;           //car对象的 插槽索引赋值
-            if (isRecover == false)
+            if (!isRecover)
             {
                 TaskManager.Instance.RecordTaskGroup(newcar.Level);
             }
@@ -522,9 +522,7 @@ public class CarManager
     // 根据等级创建车辆
     public static Car CreateCar(int level)
     {
-        Car car = new Car(GetDataByLevel(level));
-
-        return car;
+        return new Car(GetDataByLevel(level));
     }
 
     // 获取可创建最大等级的车辆数据数据

@@ -164,7 +164,7 @@ public class CarShop
         }
         else
         {
-            DialogManger.Instance.OpenTextDialog(Main.Instance.ConfigMgr.GetConfig<MultiLanguageConfig>().GetSystemInfosByID(GlobalLanguageConfig.Instance.GetLanguageType, 0));
+            DialogManger.Instance.OpenTextDialog(Main.Instance.ConfigMgr.GetConfig<MultiLanguageConfig>().GetSystemInfosByID(GlobalLanguageConfig.Instance.GetLanguageType, (int)SystemInfoId.carNoPlace));
             return false;
         }
     }
