@@ -48,17 +48,17 @@ public class Gift
 
     public int OpenBox(int Level)
     {
-        int num1 = UnityEngine.Random.Range(1, 100);
+        int roll = UnityEngine.Random.Range(1, 100);
         _giftStats = eGiftStat.Open;
-        if (num1 <= 10)
+        if (roll <= 10)
         {
             return Level / 2;
         }
-        else if (num1 > 10 && num1 <= 60)
+        else if (roll > 10 && roll <= 60)
         {
             return Level / 2 - 2;
         }
-        else if (num1 > 60 && num1 <= 90)
+        else if (roll > 60 && roll <= 90)
         {
             return Level / 2 - 1;
         }

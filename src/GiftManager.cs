@@ -143,7 +143,7 @@ public class GiftManager : MonoBehaviour
                                 {
                                     view.RefreshStateByCarState();
 
-                                    DelayActionManager.Instance.AddDelayAction(new DelayBySeconds((7), () => 
+                                    DelayActionManager.Instance.AddDelayAction(new DelayBySeconds(7, () => 
                                         {
                                             view = Main.Instance.GamingUIView.CarGrid.GetItemViewByIndex(index);
                                             if (view.Car != null)
