@@ -16,7 +16,7 @@ public class GlobalRushBuff : GlobalBuffComponent
     /// </summary>
     GameObject _buffEffectGo;
 
-    GameObject _buffEffectGo2;
+    GameObject _traceEffGo;
 
     GameParamConfig paramConfig;
 
@@ -49,11 +49,11 @@ public class GlobalRushBuff : GlobalBuffComponent
 
         if (!_buffEffectGo)
         {
-            // The effect arrives through the callback, so _buffEffectGo2 is set only after loading
+            // The effect arrives through the callback, so _traceEffGo is set only after loading
             // completes.
             Main.Instance.PlayEffect("Effect/buff4/paodao", delegate (GameObject prefab)
             {
-                _buffEffectGo2 = prefab;
+                _traceEffGo = prefab;
             });
         }
     }
@@ -144,11 +144,11 @@ public class GlobalRushBuff : GlobalBuffComponent
             _buffEffectGo = null;
         }
 
-        if (_buffEffectGo2)
+        if (_traceEffGo)
         {
-            GameObject.Destroy(_buffEffectGo2);
+            GameObject.Destroy(_traceEffGo);
 
-            _buffEffectGo2 = null;
+            _traceEffGo = null;
         }
     }
 
