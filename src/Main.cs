@@ -247,7 +247,6 @@ public class Main : MonoBehaviour
         if (UseSDK && !Application.isEditor)
         {
             SDKManager.SDKPlatformEnum platformEnum = SDKManager.SDKPlatformEnum.Android;
-            platformEnum = SDKManager.SDKPlatformEnum.Android;
             SDKManager.CreateInstance(null, platformEnum);
             if (SDKManager.HasInstance)
             {
@@ -356,8 +355,8 @@ public class Main : MonoBehaviour
         }
         
         #region 音频播放
-        AudioManager.Instance.MuteAC = GamePlayer.IsSoundOn ? false : true;
-        AudioManager.Instance.MuteBGM = GamePlayer.IsMusicOn ? false : true;
+        AudioManager.Instance.MuteAC = !GamePlayer.IsSoundOn;
+        AudioManager.Instance.MuteBGM = !GamePlayer.IsMusicOn;
         GlobalRushBuff buff = (GlobalRushBuff)GamePlayer.CarMgr.GetGlobalBuff("GlobalRushBuff");
         if (buff != null)
         {
@@ -400,7 +399,7 @@ public class Main : MonoBehaviour
     {
         GiftManager.CreateInstance(this.gameObject);
 
-        if (guideFinish == false)
+        if (!guideFinish)
         {
             if (!NewPlayerGuideManager.HasInstance)
             {
@@ -505,9 +504,8 @@ public class Main : MonoBehaviour
 
     public void PlayEffect(string path, Action<GameObject> callback)
     {
-        ResourcesLoadBridge.LoadPrefab(path, delegate (GameObject obj, object[] parmas)
+        ResourcesLoadBridge.LoadPrefab(path, delegate (GameObject prefab, object[] parmas)
         {
-            GameObject prefab = obj as GameObject;
             if (prefab)
             {
                 prefab.transform.SetParent(TopEffectLayer, false);
@@ -675,7 +673,7 @@ public class Main : MonoBehaviour
 
         if(isAdPaused)
         {
-            if (pauseStatus == false)
+            if (!pauseStatus)
             {
                 Debug.LogWarning("*** 游戏从广告暂停中恢复!");
                 isAdPaused = false;
