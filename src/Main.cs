@@ -294,13 +294,13 @@ public class Main : MonoBehaviour
 
         GamePlayer.OnBuyNewCar += (Car car) =>
         {
-            AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex(2));
+            AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex((int)EAudioType.Buy));
             GamingUIView.CarGrid.datas[car.SlotIndex].RefreshStateByCarState();
         };
         GamePlayer.OnMoveCar += (Car car, int newIndex) =>
         {
         };
-        GamePlayer.OnDestoryCar += (int level, double price) =>
+        GamePlayer.OnDestoryCar += (int slotId, double price) =>
         {
             Invoke("PlayDestoryEffect", 0.6f);
             StartCoroutine(MakeMoneyEffect(price));
