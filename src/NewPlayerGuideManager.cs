@@ -149,7 +149,7 @@ public class NewPlayerGuideManager : MonoBehaviour
 
     private void Step2()
     {
-        if (_isCreat == true)
+        if (_isCreat)
         {
             return;
         }
@@ -389,7 +389,7 @@ public class NewPlayerGuideManager : MonoBehaviour
 
     private void Step6Check()
     {
-        if (_isCreat && Main.Instance.GamePlayer.MaxCarLevel == 2 && Main.Instance.GamingUIView.newCarOpen == false)
+        if (_isCreat && Main.Instance.GamePlayer.MaxCarLevel == 2 && !Main.Instance.GamingUIView.newCarOpen)
         {
             var instance = _novHandCache;
             Destroy(instance);
@@ -477,7 +477,7 @@ public class NewPlayerGuideManager : MonoBehaviour
         }
 
         CarLevelInfoItem _item = Main.Instance.ConfigMgr.GetConfig<CarLevelInfo>().GetCarDataByLevel(Main.Instance.GamePlayer.MaxCarLevel);
-        float second = 1000 / _item.baseSpeed * 0.6f;
+        float second = CourtManager.LapLength / _item.baseSpeed * 0.6f;
 
         DelayActionManager.Instance.AddDelayAction(new DelayBySeconds(second,
             () =>
@@ -737,7 +737,7 @@ public class NewPlayerGuideManager : MonoBehaviour
 
     private void Step11Check()
     {
-        if (_isCreat && Main.Instance.GamingUIView.newCarOpen == false)
+        if (_isCreat && !Main.Instance.GamingUIView.newCarOpen)
         {
             var instance = _novHandCache;
             Destroy(instance);
@@ -1239,7 +1239,7 @@ public class NewPlayerGuideManager : MonoBehaviour
 
     private void Step20Check()
     {
-        if (_isCreat && Main.Instance.GamingUIView.shopWindowOpen == false)
+        if (_isCreat && !Main.Instance.GamingUIView.shopWindowOpen)
         {
             var instance = _novHandCache;
             Destroy(instance);
@@ -1315,7 +1315,7 @@ public class NewPlayerGuideManager : MonoBehaviour
 
     private void Step22()
     {
-        if (_isCreat == true)
+        if (_isCreat)
         {
             return;
         }
