@@ -107,8 +107,7 @@ public class GamingUIView : MonoBehaviour {
 
 	public void CheckGemRemind() {
 		if (Input.GetMouseButtonDown(0) && gemReminding) {
-			var tempRemindObj = gemRemindObj;
-			Destroy(tempRemindObj);
+			Destroy(gemRemindObj);
 			gemRemindObj = null;
 			gemReminding = false;
 
@@ -124,8 +123,7 @@ public class GamingUIView : MonoBehaviour {
 			
 		if (Input.GetMouseButtonDown(0)) {
 			if (mergeGuiding || runRaceGuiding || quickBuyGuiding) {
-				var tempflexibleGuideObj = flexibleGuideObj;
-				Destroy(tempflexibleGuideObj);
+				Destroy(flexibleGuideObj);
 				flexibleGuideObj = null;
 			}
 

@@ -39,8 +39,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_instance != null)
         {
-            var instance = _instance;
-            Destroy(instance.gameObject);
+            Destroy(_instance.gameObject);
             _instance = null;
         }
     }
@@ -214,8 +213,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.StandByCarNum == 1)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 4;
             _isCreat = false;
@@ -264,8 +262,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.StandByCarNum == 2)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 5;
             _isCreat = false;
@@ -333,8 +330,7 @@ public class NewPlayerGuideManager : MonoBehaviour
                     }));
             }
 
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 6;
             _isCreat = false;
@@ -391,8 +387,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.MaxCarLevel == 2 && !Main.Instance.GamingUIView.newCarOpen)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 7;
             _isCreat = false;
@@ -452,8 +447,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.CarMgr.RacingCars.Count == 1)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 8;
             _isCreat = false;
@@ -523,8 +517,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.CarMgr.RacingCars.Count == 0)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 9;
             _isCreat = false;
@@ -594,8 +587,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.CarMgr.GetCarByIndex(1).CarState != eCarState.Egg)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 10;
             _isCreat = false;
@@ -677,8 +669,7 @@ public class NewPlayerGuideManager : MonoBehaviour
                     }));
             }
 
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
 
 
@@ -739,8 +730,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && !Main.Instance.GamingUIView.newCarOpen)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 12;
             _isCreat = false;
@@ -804,8 +794,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.CarMgr.RacingCars.Count == 1)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 13;
             _isCreat = false;
@@ -836,8 +825,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && transform.Find("PlotDialog") == null)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 14;
             _isCreat = false;
@@ -891,8 +879,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.TopCanvas.transform.Find("ConstructionFundsUI"))
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 15;
             _isCreat = false;
@@ -945,8 +932,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.DHB > 0)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 16;
             _isCreat = false;
@@ -1011,8 +997,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.TopCanvas.transform.Find("ConstructionFundsUI") == null)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 17;
             _isCreat = false;
@@ -1073,8 +1058,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamingUIView.shopWindowOpen)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 18;
             _isCreat = false;
@@ -1129,8 +1113,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamingUIView.ShopWindow.curSelectIndex == 1)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 19;
             _isCreat = false;
@@ -1184,8 +1167,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.GamePlayer.PortLevel > 0)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 20;
             _isCreat = false;
@@ -1241,8 +1223,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && !Main.Instance.GamingUIView.shopWindowOpen)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 21;
             _isCreat = false;
@@ -1299,8 +1280,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.TopCanvas.transform.Find("GetView") == null)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 22;
             _isCreat = false;
@@ -1372,8 +1352,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if (_isCreat && Main.Instance.TopCanvas.transform.Find("WindView") != null)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = 101;
             _isCreat = false;
@@ -1422,8 +1401,7 @@ public class NewPlayerGuideManager : MonoBehaviour
     {
         if ( _isCreat && Main.Instance.TopCanvas.transform.Find("WindView") == null)
         {
-            var instance = _novHandCache;
-            Destroy(instance);
+            Destroy(_novHandCache);
             _novHandCache = null;
             NewPlayerStep = -1;
             DelayActionManager.Instance.AddDelayAction(new DelayBySeconds(3.5f,
