@@ -20,8 +20,8 @@ public class FlexibleGuide : MonoBehaviour {
     ///<summary>
     /// 移动引导动画
     ///</summary>
-    public void MoveGuide(Vector2 v1, Vector2 v2, float time){
-        transform.position = new Vector2 (v1.x, v1.y);
-        transform.DOMove (new Vector2 (v2.x, v2.y), time).SetEase (Ease.Linear).SetLoops(-1);
+    public void MoveGuide(Vector2 fromPos, Vector2 toPos, float time){
+        transform.position = new Vector2 (fromPos.x, fromPos.y);
+        transform.DOMove (new Vector2 (toPos.x, toPos.y), time).SetEase (Ease.Linear).SetLoops(-1);
     }
 }

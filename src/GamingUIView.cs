@@ -165,9 +165,9 @@ public class GamingUIView : MonoBehaviour {
 						if (prefab) {
 							flexibleGuideObj = prefab;
 							prefab.transform.SetParent(Main.Instance.MainCanvas.transform, false);
-							Vector3 f = CarGrid.datas[placeId].transform.position;
+							Vector3 idleCarPos = CarGrid.datas[placeId].transform.position;
 							FlexibleGuide fg = prefab.GetComponent<FlexibleGuide>();
-							fg.MoveGuide(f, GameObject.Find("StarArrowBtn").transform.position, 1f);
+							fg.MoveGuide(idleCarPos, GameObject.Find("StarArrowBtn").transform.position, 1f);
 							runRaceGuiding = true;
 						}
 					});
