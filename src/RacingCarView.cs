@@ -99,7 +99,7 @@ public class RacingCarView : MonoBehaviour, IPointerClickHandler
         {
             // _currentDistance is read as a share of 1000 of the loop and negated. Example: path
             // length 2000 and distance 250 give -500.
-            this.m_Position = -m_Path.PathLength * (this.carData._currentDistance / 1000);
+            this.m_Position = -m_Path.PathLength * (this.carData._currentDistance / CourtManager.LapLength);
 
             transform.position = m_Path.EvaluatePositionAtUnit(m_Position, m_PositionUnits);
             transform.rotation = m_Path.EvaluateOrientationAtUnit(m_Position, m_PositionUnits);
@@ -204,14 +204,12 @@ public class RacingCarView : MonoBehaviour, IPointerClickHandler
         if (result != null)
         {
             //恢复位置信息
-            m_Position = -m_Path.PathLength * (this.carData._currentDistance / 1000);
+            m_Position = -m_Path.PathLength * (this.carData._currentDistance / CourtManager.LapLength);
             transform.position = m_Path.EvaluatePositionAtUnit(m_Position, m_PositionUnits);
             transform.rotation = m_Path.EvaluateOrientationAtUnit(m_Position, m_PositionUnits);
             transform.Rotate(Roffset);
 
             //播放特效
-            LocalRushBuff buff = result as LocalRushBuff;
-
             // Replays the tap effect so a car bound while boosted still shows it.
             playRushEffect();
             return true;
