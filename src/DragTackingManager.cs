@@ -77,7 +77,7 @@ public class DragTackingManager
         }
         _currentEnter = null;
         CarGridItemView view = eventData.pointerPress.GetComponent<CarGridItemView>();
-        // Only a car in the Exist state can be dragged; cars in other states, such as Racing or
+        // Only a car in the Standby state can be dragged; cars in other states, such as Racing or
         // Egg, stay put.
         if (view && view.HasCar && view.Car.CarState == eCarState.Standby)
         {
@@ -117,8 +117,8 @@ public class DragTackingManager
             return;
         }
         // The dragged item comes from pointerDrag; _currentEnter holds the drop target.
-        CarGridItemView view1 = eventData.pointerDrag.GetComponent<CarGridItemView>();
-        Main.Instance.GamingUIView.CarGrid.ShowCombineEffect(view1, false);
+        CarGridItemView draggedView = eventData.pointerDrag.GetComponent<CarGridItemView>();
+        Main.Instance.GamingUIView.CarGrid.ShowCombineEffect(draggedView, false);
 
         DisableDragingImage();
         
@@ -134,7 +134,7 @@ public class DragTackingManager
             {
                 // A drop onto the item the car came from skips this block and falls through to the
                 // fly-back.
-                if (view1 == null || view1 != view)
+                if (draggedView == null || draggedView != view)
                 {
                     if (view.HasCar)
                     {
@@ -143,36 +143,36 @@ public class DragTackingManager
                         // with a Normal car of any level; two Universal cars never merge. For
                         // example, two Normal level-5 cars qualify, while Normal levels 5 and 6 do
                         // not.
-                        if ((view.Car.Level == view1.Car.Level && view.Car.InfoType == CarLevelInfoItemType.Normal
-                             && view1.Car.InfoType == CarLevelInfoItemType.Normal) ||
-                            (view.Car.InfoType == CarLevelInfoItemType.Universal && view1.Car.InfoType == CarLevelInfoItemType.Normal) ||
-                            (view.Car.InfoType == CarLevelInfoItemType.Normal && view1.Car.InfoType == CarLevelInfoItemType.Universal))
+                        if ((view.Car.Level == draggedView.Car.Level && view.Car.InfoType == CarLevelInfoItemType.Normal
+                             && draggedView.Car.InfoType == CarLevelInfoItemType.Normal) ||
+                            (view.Car.InfoType == CarLevelInfoItemType.Universal && draggedView.Car.InfoType == CarLevelInfoItemType.Normal) ||
+                            (view.Car.InfoType == CarLevelInfoItemType.Normal && draggedView.Car.InfoType == CarLevelInfoItemType.Universal))
                         {
                             // Both cars must be parked and below LastCarLevel. With LastCarLevel
                             // at 30, two level-30 cars skip the merge and are swapped instead.
-                            if (view.Car.CarState == eCarState.Standby && view1.Car.CarState == eCarState.Standby
-                                && view.Car.Level < Main.Instance.GamePlayer.LastCarLevel && view1.Car.Level < Main.Instance.GamePlayer.LastCarLevel)
+                            if (view.Car.CarState == eCarState.Standby && draggedView.Car.CarState == eCarState.Standby
+                                && view.Car.Level < Main.Instance.GamePlayer.LastCarLevel && draggedView.Car.Level < Main.Instance.GamePlayer.LastCarLevel)
                             {
                                 Main.Instance.GamingUIView.curNewShip = view;
-                                view1.IconVType = CarGridItemView.IconVTypeEnum.HiddenIcon;
+                                draggedView.IconVType = CarGridItemView.IconVTypeEnum.HiddenIcon;
                                 view.IconVType = CarGridItemView.IconVTypeEnum.HiddenIcon;
-                                Car f1 = null;
+                                Car firstCar = null;
                                 bool isUniv = false;
-                                // f1 is the first car given to PlayMergeEffect: the Normal car
+                                // firstCar is the first car given to PlayMergeEffect: the Normal car
                                 // when a Universal car takes part, and the dragged car otherwise.
-                                if (view1.Car.InfoType == CarLevelInfoItemType.Universal)
+                                if (draggedView.Car.InfoType == CarLevelInfoItemType.Universal)
                                 {
-                                    f1 = view.Car;
+                                    firstCar = view.Car;
                                     isUniv = true;
                                 }
                                 else if (view.Car.InfoType == CarLevelInfoItemType.Universal)
                                 {
-                                    f1 = view1.Car;
+                                    firstCar = draggedView.Car;
                                     isUniv = true;
                                 }
                                 else
                                 {
-                                    f1 = view1.Car;
+                                    firstCar = draggedView.Car;
                                 }
 
                                 // Captured before the merge, so the hit stage can tell whether the
@@ -180,18 +180,18 @@ public class DragTackingManager
                                 int oldMaxCarlevel = Main.Instance.GamePlayer.MaxCarLevel;
                                 Debug.Log("Merge begin!!");
 
-                                int addExp = view1.Car.ExpForCompound;		//需在合体前计算
-                                Main.Instance.GamePlayer.CompositeCar(view1.Car, view.Car);		//因为fly特效需要获取前一辆车的Level
+                                int addExp = draggedView.Car.ExpForCompound;		//需在合体前计算
+                                Main.Instance.GamePlayer.CompositeCar(draggedView.Car, view.Car);		//因为fly特效需要获取前一辆车的Level
                                 // The dragged item refreshes at once, while the target refreshes
                                 // only at the effect's hit stage.
-                                view1.RefreshStateByCarState();
+                                draggedView.RefreshStateByCarState();
                                 TaskManager.Instance.RecordTask(TaskType.Daily, 10011);
                                 Main.Instance.GamePlayer.totalMergeCount++;
                                 Main.Instance.isMerging = true;
                                 // The callback receives stage names. Both icons stay hidden until
                                 // hit, the target turns to a ghost at end, and experience is added
                                 // only at finish.
-                                Main.Instance.PlayMergeEffect(f1, view.Car, isUniv, (state) =>
+                                Main.Instance.PlayMergeEffect(firstCar, view.Car, isUniv, (state) =>
                                 {
                                     if (state == "hit")
                                     {
@@ -215,7 +215,7 @@ public class DragTackingManager
                                     }
                                     if (state == "end")
                                     {
-                                        view1.IconVType = CarGridItemView.IconVTypeEnum.Normal;
+                                        draggedView.IconVType = CarGridItemView.IconVTypeEnum.Normal;
                                         view.IconVType = CarGridItemView.IconVTypeEnum.GhostIcon;
                                         view.HoldingEffect = false;
                                         Debug.Log("Merge end!!");
@@ -223,7 +223,7 @@ public class DragTackingManager
                                     if (state == "finish")
                                     {
                                         view.IconVType = CarGridItemView.IconVTypeEnum.Normal;
-                                        view1.IconVType = CarGridItemView.IconVTypeEnum.Normal;
+                                        draggedView.IconVType = CarGridItemView.IconVTypeEnum.Normal;
                                         Main.Instance.GamePlayer.AddExp(addExp);
                                         Debug.Log("Merge finish!!");
                                     }
@@ -241,14 +241,14 @@ public class DragTackingManager
                             // flies back.
                             if (view.Car.CarState == eCarState.Standby)
                             {
-                                Main.Instance.GamePlayer.SwitchCar(view1.Car, view.Car);
-                                view1.RefreshStateByCarState();
+                                Main.Instance.GamePlayer.SwitchCar(draggedView.Car, view.Car);
+                                draggedView.RefreshStateByCarState();
                                 view.RefreshStateByCarState();
-                                view1.CreateFlyBackObj(eventData.position);
+                                draggedView.CreateFlyBackObj(eventData.position);
                             }
                             else
                             {
-                                view1.CreateFlyBackObj(eventData.position);
+                                draggedView.CreateFlyBackObj(eventData.position);
                             }
                         }
 
@@ -259,9 +259,9 @@ public class DragTackingManager
                         // refresh to their current state.
                         if (Main.Instance.guideFinish)
                         {
-                            Main.Instance.GamePlayer.MoveCar(view1.Car, view.Index);
+                            Main.Instance.GamePlayer.MoveCar(draggedView.Car, view.Index);
                         }
-                        view1.RefreshStateByCarState();
+                        draggedView.RefreshStateByCarState();
                         view.RefreshStateByCarState();
                     }
                     
@@ -276,8 +276,8 @@ public class DragTackingManager
                 // that case execution falls through to the racing-area check and the fly-back.
                 if(Main.Instance.GamePlayer.allCarNum > 1)
                 {
-                    Main.Instance.GamePlayer.DestoryCar(view1.Car);
-                    view1.RefreshStateByCarState();
+                    Main.Instance.GamePlayer.DestoryCar(draggedView.Car);
+                    draggedView.RefreshStateByCarState();
                     trashView.PlayAnimator();
                     Main.Instance.GamingUIView.CarGrid.SetHoldForGridItems(null, false);
                     _isTouchDown = false;
@@ -291,24 +291,24 @@ public class DragTackingManager
             if (areaView)
             {
                 // When PutCarToTrack refuses the car, the car flies back to its slot.
-                if(Main.Instance.GamePlayer.PutCarToTrack(view1.Car))
+                if(Main.Instance.GamePlayer.PutCarToTrack(draggedView.Car))
                 {
-                    Main.Instance.CarGroup.AddRacingCar(view1.Car);
-                    view1.RefreshStateByCarState();
+                    Main.Instance.CarGroup.AddRacingCar(draggedView.Car);
+                    draggedView.RefreshStateByCarState();
                     AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex(16));
                 }
                 else
                 {
-                    view1.CreateFlyBackObj(eventData.position);
+                    draggedView.CreateFlyBackObj(eventData.position);
                 }
                 Main.Instance.GamingUIView.CarGrid.SetHoldForGridItems(null, false);
                 _isTouchDown = false;
                 return;
             }
         }
-        if(view1)
+        if(draggedView)
         {
-            view1.CreateFlyBackObj(eventData.position); /// 没有产生融合
+            draggedView.CreateFlyBackObj(eventData.position); /// 没有产生融合
         }
         Main.Instance.GamingUIView.CarGrid.SetHoldForGridItems(null, false);
         _isTouchDown = false;
