@@ -508,7 +508,7 @@ public class CarGridItemView : MonoBehaviour, IBeginDragHandler, IDragHandler, I
             } );
         }
 
-        Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex(17), new object[0]);
+        Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex(17));
     }
 
     public void HideSunEff()
