@@ -200,7 +200,7 @@ public class FreeUpgradeView : MonoBehaviour
 
         // 购买次数++
         Main.Instance.GamePlayer.CarBuyCount[upCarInfo.level - 1]++;
-        Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex(2));
+        Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex((int)EAudioType.Buy));
         Destroy(gameObject);
     }
 
@@ -212,7 +212,7 @@ public class FreeUpgradeView : MonoBehaviour
             Main.Instance.GameCarShop.UpdateShopData();
             Main.Instance.GamingUIView.ShopWindow.ShopUpdate();
             Main.Instance.GamingUIView.ShopGroup.UpdateMainShopButton(0d);
-            Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex(2));
+            Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex((int)EAudioType.Buy));
         }
 
         MaskUIManager.Instance.DisableMask(0.5f);

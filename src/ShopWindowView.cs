@@ -224,7 +224,7 @@ public class ShopWindowView : MonoBehaviour
 		            Main.Instance.GameCarShop.UpdateShopData();
 		            Main.Instance.GamingUIView.ShopWindow.ShopUpdate();
 		            Main.Instance.GamingUIView.ShopGroup.UpdateMainShopButton();
-		            Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex(2));
+		            Framework.AudioBridge.Play(AudioAssetInfo.GetLoadPathFromIndex((int)EAudioType.Buy));
 		        }
 		    }, viewList);
 		};
