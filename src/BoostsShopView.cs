@@ -158,13 +158,13 @@ public class BoostsShopView : MonoBehaviour
 
         for (int i = 0; i < config.timeProps.Length; i++)
         {
-            var comp = GameObject.Instantiate(itemPrefab);
+            var row = GameObject.Instantiate(itemPrefab);
 
-            comp.SetActive(true);
+            row.SetActive(true);
 
-            comp.transform.SetParent(this.transform);
+            row.transform.SetParent(this.transform);
 
-            var tran = comp.transform;
+            var tran = row.transform;
 
             // Rows are stacked 459 units apart, starting at y 294, so rows 0, 1 and 2 land at 294,
             // -165 and -624.

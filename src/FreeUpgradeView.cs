@@ -90,32 +90,32 @@ public class FreeUpgradeView : MonoBehaviour
         giveupBtn.onClick.AddListener(OnGiveUpClick);
 
         // 获取右下角商店项数据参考
-        var temp = 0;
+        var upLevel = 0;
         if (Main.Instance.GamePlayer.MaxCarLevel - 9 > 0 && info.id == Main.Instance.GamePlayer.MaxCarLevel - 9)
         {
-            temp = info.id + 4;
+            upLevel = info.id + 4;
         }
         else if (Main.Instance.GamePlayer.MaxCarLevel - 8 > 0 && info.id == Main.Instance.GamePlayer.MaxCarLevel - 8)
         {
-            temp = info.id + 3;
+            upLevel = info.id + 3;
         }
         else if (Main.Instance.GamePlayer.MaxCarLevel - 7 > 0 && info.id == Main.Instance.GamePlayer.MaxCarLevel - 7)
         {
-            temp = info.id + 2;
+            upLevel = info.id + 2;
         }
         else if (Main.Instance.GamePlayer.MaxCarLevel - 6 > 0 && info.id == Main.Instance.GamePlayer.MaxCarLevel - 6)
         {
-            temp = info.id + 2;
+            upLevel = info.id + 2;
         }
         else if (Main.Instance.GamePlayer.MaxCarLevel - 5 > 0 && info.id == Main.Instance.GamePlayer.MaxCarLevel - 5)
         {
-            temp = info.id + 2;
+            upLevel = info.id + 2;
         }
         else if (Main.Instance.GamePlayer.MaxCarLevel - 4 > 0 && info.id == Main.Instance.GamePlayer.MaxCarLevel - 4)
         {
-            temp = info.id + 1;
+            upLevel = info.id + 1;
         }
-        upCarInfo = Main.Instance.ConfigMgr.GetConfig<CarLevelInfo>().GetCarDataByLevel(temp);
+        upCarInfo = Main.Instance.ConfigMgr.GetConfig<CarLevelInfo>().GetCarDataByLevel(upLevel);
         downCarInfo = Main.Instance.ConfigMgr.GetConfig<CarLevelInfo>().GetCarDataByLevel(info.id);
         Framework.ResourcesLoadBridge.LoadSprite(upCarInfo.parkingCarImg, delegate(Sprite sp, object[] objs)
         {

@@ -47,8 +47,8 @@ public class ShopComponent : MonoBehaviour
 
     void _updateShopItemViewInfo()
     {
-        int wellIcon = (Main.Instance.GamePlayer.MaxCarLevel - 9 < 1) ? 1 : (Main.Instance.GamePlayer.MaxCarLevel - 9);
-        int idx = wellIcon - 1;//1,2,3,4,5,6
+        int buyLevel = (Main.Instance.GamePlayer.MaxCarLevel - 9 < 1) ? 1 : (Main.Instance.GamePlayer.MaxCarLevel - 9);
+        int idx = buyLevel - 1;//1,2,3,4,5,6
 
         _currentInfo = Main.Instance.GameCarShop.InfoList[idx];
     }

@@ -192,21 +192,21 @@ public class ShopWindowConstructionItemView : MonoBehaviour {
         _LevelBg.color = color;
         string levelstr = level.ToString();
         _LevelTex.text = levelstr;
-        LanguageMatch _matchER = _nameTex.GetComponent<LanguageMatch>();
-        LanguageMatch _matchINC = _buffDesc.GetComponent<LanguageMatch>();
+        LanguageMatch nameMatch = _nameTex.GetComponent<LanguageMatch>();
+        LanguageMatch buffDescMatch = _buffDesc.GetComponent<LanguageMatch>();
         if (_info.type == 1) {
             _iconPort.gameObject.SetActive(true);
             _iconShipyard.gameObject.SetActive(false);
-            _matchER.SetMatchLanguageConteny(29, levelstr);
-            _matchINC.SetMatchLanguageConteny(30, Math.Round(bdValue * 100f).ToString());
+            nameMatch.SetMatchLanguageConteny(29, levelstr);
+            buffDescMatch.SetMatchLanguageConteny(30, Math.Round(bdValue * 100f).ToString());
             _buffText.text = "+" + Math.Round(bdValue * 100f).ToString() + "%";
             _buffIncIcon.gameObject.SetActive(true);
             _buffDecIcon.gameObject.SetActive(false);
         } else {
             _iconPort.gameObject.SetActive(false);
             _iconShipyard.gameObject.SetActive(true);
-            _matchER.SetMatchLanguageConteny(31, levelstr);
-            _matchINC.SetMatchLanguageConteny(32, Math.Round(bdValue * 100f).ToString());
+            nameMatch.SetMatchLanguageConteny(31, levelstr);
+            buffDescMatch.SetMatchLanguageConteny(32, Math.Round(bdValue * 100f).ToString());
             _buffText.text = Math.Round(bdValue * 100f).ToString() + "%";
             _iconShipyardText.text = _buffText.text;
             _buffIncIcon.gameObject.SetActive(false);

@@ -285,8 +285,8 @@ public class ShopWindowItemView : MonoBehaviour {
                 _gemButton.gameObject.SetActive(false);
                 _nameTex.text = _info.Name;
                 if (_discountCardLevel > 0 && _discountCardLevel <= gCfg.discountCardDatas.Length) {
-                    var t1 = 1f - gCfg.discountCardDatas[_discountCardLevel - 1].decrease;
-                    _onSaleNum.text = Mathf.RoundToInt(t1 * 100).ToString() + "%";
+                    var offRatio = 1f - gCfg.discountCardDatas[_discountCardLevel - 1].decrease;
+                    _onSaleNum.text = Mathf.RoundToInt(offRatio * 100).ToString() + "%";
                     _onSaleTrans.gameObject.SetActive(true);
                 }
                 break;
@@ -302,8 +302,8 @@ public class ShopWindowItemView : MonoBehaviour {
                 _gemButton.gameObject.SetActive(false);
                 _nameTex.text = _info.Name;
                 if (_discountCardLevel > 0 && _discountCardLevel <= gCfg.discountCardDatas.Length) {
-                    var t1 = 1f - gCfg.discountCardDatas[_discountCardLevel - 1].decrease;
-                    _onSaleNum.text = Mathf.RoundToInt(t1 * 100).ToString() + "%";
+                    var offRatio = 1f - gCfg.discountCardDatas[_discountCardLevel - 1].decrease;
+                    _onSaleNum.text = Mathf.RoundToInt(offRatio * 100).ToString() + "%";
                     _onSaleTrans.gameObject.SetActive(true);
                 }
                 break;

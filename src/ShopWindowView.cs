@@ -8,8 +8,8 @@ public class ShopWindowView : MonoBehaviour
 	private Button _CloseBtn;
 	private ScrollRect _scrollView;
 	private Transform _content;
-	private ScrollRect _scrollView1;
-	private Transform _content1;
+	private ScrollRect _constructionScrollView;
+	private Transform _constructionContent;
 
 	//需要观看广告的控件
 	public bool hasExitAd;			// 是否有关闭时观看的广告
@@ -89,8 +89,8 @@ public class ShopWindowView : MonoBehaviour
 		_content = transform.Find("Content/ShipScrollView/Viewport/Content");
 		_scrollView = transform.Find("Content/ShipScrollView").GetComponent<ScrollRect>();
 
-		_content1 = transform.Find("Content/ConstructionScrollView/Viewport/Content");
-		_scrollView1 = transform.Find("Content/ConstructionScrollView").GetComponent<ScrollRect>();
+		_constructionContent = transform.Find("Content/ConstructionScrollView/Viewport/Content");
+		_constructionScrollView = transform.Find("Content/ConstructionScrollView").GetComponent<ScrollRect>();
 		panelBtns = new[]
 		{
 			transform.Find("Content/shipBtn").GetComponent<Button>(),
@@ -109,7 +109,7 @@ public class ShopWindowView : MonoBehaviour
 			panelBtns[1].transform.Find("selectImage").gameObject.SetActive(false);
 			panelBtns[0].transform.Find("selectImage").gameObject.SetActive(true);
 			_scrollView.gameObject.SetActive(true);
-			_scrollView1.gameObject.SetActive(false);
+			_constructionScrollView.gameObject.SetActive(false);
 		}
 		else if (selectIndex != curSelectIndex)
 		{
@@ -118,12 +118,12 @@ public class ShopWindowView : MonoBehaviour
 		    if (selectIndex == 0)
 		    {
                 _scrollView.gameObject.SetActive(true);
-                _scrollView1.gameObject.SetActive(false);
+                _constructionScrollView.gameObject.SetActive(false);
             }
 		    else
 		    {
                 _scrollView.gameObject.SetActive(false);
-                _scrollView1.gameObject.SetActive(true);
+                _constructionScrollView.gameObject.SetActive(true);
             }
             
 			curSelectIndex = selectIndex;
@@ -251,7 +251,7 @@ public class ShopWindowView : MonoBehaviour
 		{
 			for (int i = 0; i < cInfoList.Count; i++)
 			{
-				ShopWindowConstructionItemView.Create(_content1, cInfoList[i], OnBuyConstruction, constructionItemList);
+				ShopWindowConstructionItemView.Create(_constructionContent, cInfoList[i], OnBuyConstruction, constructionItemList);
 				if (i == cInfoList.Count - 1)
 				{
 					sortConsturctionItem(true);
@@ -294,38 +294,38 @@ public class ShopWindowView : MonoBehaviour
             int xCurLevel = x.type == 1 ? portLevel : discountCardLevel;
             int yLevel = y.type == 1 ? y.pData.level : y.dData.level;
             int yCurLevel = y.type == 1 ? portLevel : discountCardLevel;
-            int listPow = -(2-x.type) * 1000;
-            int listPow1 = -(2-y.type)*1000;
+            int xPow = -(2-x.type) * 1000;
+            int yPow = -(2-y.type)*1000;
             if (xLevel <= xCurLevel)
             {
-                listPow += xLevel;
+                xPow += xLevel;
             }
             if (yLevel <= yCurLevel)
             {
-                listPow1 += yLevel;
+                yPow += yLevel;
             }
             if (xLevel == xCurLevel + 1)
             {
-                listPow += -10000;
+                xPow += -10000;
             }
             if (yLevel == yCurLevel + 1)
             {
-                listPow1 += -10000;
+                yPow += -10000;
             }
             if (xLevel > xCurLevel + 1)
             {
-                listPow += -100 + xLevel;
+                xPow += -100 + xLevel;
             }
             if (yLevel > yCurLevel + 1)
             {
-                listPow1 += -100 + yLevel;
+                yPow += -100 + yLevel;
             }
             
-            if (listPow > listPow1)
+            if (xPow > yPow)
             {
                 return 1;
             }
-            else if (listPow == listPow1)
+            else if (xPow == yPow)
             {
                 return 0;
             }
