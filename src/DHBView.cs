@@ -1,7 +1,7 @@
 /*
  * Dialog that exchanges coins for DHB at a fixed 10000 coins per unit. Create opens at most one
  * registered instance, and Setup binds the widgets, enables the mask and starts at one unit. The
- * amount buttons and the text input all change coinCount, whose setter keeps moneyNeed in step.
+ * amount buttons and the text input all change dhbCount, whose setter keeps moneyNeed in step.
  * RefreshText shows both values, and CheckExchangeBtn dims and disables exchange when coins are
  * short. Closing clears GamingUIView's references and releases the mask only when no other window
  * is open.
@@ -47,16 +47,16 @@ public class DHBView : MonoBehaviour
     Text exchangeBtnTxt;
     Button closeBtn;
     
-    double _coinCount;
-    double coinCount{
+    double _dhbCount;
+    double dhbCount{
         get{
-            return _coinCount;
+            return _dhbCount;
         }
         set{
             // Values below 1 become 1, and moneyNeed is always 10000 times the amount: 3 needs
             // 30000 coins, while 0.5 or -2 becomes 1 and needs 10000.
-            _coinCount = value < 1 ? 1 : value;
-            moneyNeed = _coinCount * 10000;
+            _dhbCount = value < 1 ? 1 : value;
+            moneyNeed = _dhbCount * 10000;
         }
     }
     double moneyNeed;
@@ -114,14 +114,14 @@ public class DHBView : MonoBehaviour
 
     void OnAddClick()
     {
-        coinCount ++;
+        dhbCount ++;
         RefreshText();
         CheckExchangeBtn();
     }
 
     void OnMinusClick()
     {
-        coinCount--;
+        dhbCount--;
         RefreshText();
         CheckExchangeBtn();
     }
@@ -139,27 +139,27 @@ public class DHBView : MonoBehaviour
     {
         // There is no rounding: 25000 coins gives 2.5 units needing exactly 25000, and below 10000
         // coins the setter raises the amount to 1.
-        double coinMax = Main.Instance.GamePlayer.Money / 10000;
-        coinCount = coinMax;
+        double dhbMax = Main.Instance.GamePlayer.Money / 10000;
+        dhbCount = dhbMax;
         RefreshText();
         CheckExchangeBtn();
     }
 
     void OnMinClick()
     {
-        coinCount = 1;
+        dhbCount = 1;
         RefreshText();
         CheckExchangeBtn();
     }
 
     void OnExchangeClick()
     {
-        // On success coins drop by moneyNeed and DHB rises by coinCount, then the amount resets to
+        // On success coins drop by moneyNeed and DHB rises by dhbCount, then the amount resets to
         // 1; otherwise a text dialog is shown.
         if (Main.Instance.GamePlayer.Money >= moneyNeed)
         {
             Main.Instance.GamePlayer.Money -= moneyNeed;
-            Main.Instance.GamePlayer.DHB += coinCount;
+            Main.Instance.GamePlayer.DHB += dhbCount;
 
             reset();
             RefreshText();
@@ -199,12 +199,12 @@ public class DHBView : MonoBehaviour
     
     void reset()
     {
-        coinCount = 1;
+        dhbCount = 1;
     }
 
     void RefreshText()
     {
-        exchangeNumInput.text = MoneyUnit.MoneyToStr(coinCount);
+        exchangeNumInput.text = MoneyUnit.MoneyToStr(dhbCount);
         priceStrTxt.text = MoneyUnit.MoneyToStr(moneyNeed);
     }
 
@@ -215,7 +215,7 @@ public class DHBView : MonoBehaviour
         // formatted form either way.
         if (double.TryParse(s, out parsed))
         {
-            coinCount = parsed;
+            dhbCount = parsed;
         }
         RefreshText();
         CheckExchangeBtn();
