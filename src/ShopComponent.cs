@@ -15,7 +15,7 @@ public class ShopComponent : MonoBehaviour
 
     void OnEnable()
     {
-        QuickBuyBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(_onBuyBtnClick));
+        QuickBuyBtn.onClick.AddListener(_onBuyBtnClick);
         ShopMenuBtn.onClick.AddListener(OnShopMenuBtnClick);
     }
 
