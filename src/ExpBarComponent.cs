@@ -55,7 +55,7 @@ public class ExpBarComponent : MonoBehaviour {
 
         if (fading)
         {
-            if (!SliderBar.value.Equals(_targetPerValue) && _isFading == false)
+            if (!SliderBar.value.Equals(_targetPerValue) && !_isFading)
             {
                 _isFading = true;
             }

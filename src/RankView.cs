@@ -181,7 +181,7 @@ public class RankView : MonoBehaviour
         //填充排行榜数据，
         for (int i = 1; i <= rankNum; i++)
         {
-            if (isAddSelf == false)
+            if (!isAddSelf)
             {
                 // A rival's score is its base gold times the seconds since unlockRankTime times
                 // 1.005; the player goes in at the first rival whose score totalMoney meets or
