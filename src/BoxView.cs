@@ -353,9 +353,7 @@ public class BoxView : MonoBehaviour
     void GetRandomIndex()
     {
         // The popped object is unboxed to int, so the pool's values must stay ints.
-        int item = (int)_randomPool.PopValueFromRandomPool(0, 3);
-
-        resultItemIdx = item;
+        resultItemIdx = (int)_randomPool.PopValueFromRandomPool(0, 3);
     }
 
     public void Setup(System.Action OnCloseWindow = null)

@@ -122,8 +122,8 @@ public class NewCarshowUIView : MonoBehaviour {
 
         float speedSliderNow = 0;
         float addDNASliderNow = 0;
-        float addDNASliderTo = (float)level / (float)(51);
-        float speedSliderTo = (float)level / (float)(51);
+        float addDNASliderTo = (float)level / 51;
+        float speedSliderTo = (float)level / 51;
 
         DOTween.To(() => speedSliderNow, x => speedSliderNow = x, speedSliderTo, 1).OnUpdate(() => {
             speedSlider.value = speedSliderNow;
