@@ -247,7 +247,7 @@ public class CarGridView : MonoBehaviour
                     || _datas[i].Car.CarState == eCarState.Egg
                     || _datas[i].Car.CarState == eCarState.LuxEgg)
                 {
-                    if (Main.Instance.isBottleOpening == false)
+                    if (!Main.Instance.isBottleOpening)
                     {
                         _datas[i].IconVType = CarGridItemView.IconVTypeEnum.HiddenIcon;
                         _datas[i].Car.CarState = eCarState.Standby;                         // 将隐藏icon车辆进行表现激活
